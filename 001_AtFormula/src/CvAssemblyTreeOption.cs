@@ -1,0 +1,12 @@
+using AtFormula.Metadata;
+
+namespace AtFormula
+{
+    public class CvAssemblyTreeOption : CvWidgetOption<CvAssemblyTreeInfo>
+    {
+        public CvAssemblyTreeOption(AtWidget widget)
+            : base(widget)
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using AtFormula.Metadata;
+
+namespace AtFormula
+{
+    public class CvExecPropertyOption : CvWidgetOption<CvExecPropertyInfo>
+    {
+        public CvExecPropertyOption(AtWidget widget)
+            : base(widget)
+        {
+        }
+    }
+}

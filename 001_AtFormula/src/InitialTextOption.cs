@@ -1,0 +1,12 @@
+using AtFormula.Metadata;
+
+namespace AtFormula
+{
+    public class InitialTextOption : TextWidgetOption<InitialTextInfo>
+    {
+        public InitialTextOption(AtWidget widget)
+            : base(widget)
+        {
+        }
+    }
+}

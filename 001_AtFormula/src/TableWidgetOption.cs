@@ -1,0 +1,104 @@
+using System.Collections.ObjectModel;
+using System.Linq;
+
+namespace AtFormula
+{
+    /// <summary>
+    /// 表示ウィジェットのためのクラスです
+    /// </summary>
+    public class TableWidgetOption<T> : WidgetOption<T>, ITableWidgetOption where T : Metadata.WidgetInfo, new()
+    {
+
+        public TableWidgetOption(AtWidget widget) : base(widget)
+        {
+            TableContents = widget.TableContents != null ? widget.TableContents : new AtWidget.TableContents_();
+            if (widget.Type != ActualWidgetType.Carousel)
+            {
+                widget.TableContents = TableContents;
+            }
+        }
+
+        protected override void OnDispose()
+        {
+            Widget.TableContents = null;
+            base.OnDispose();
+        }
+
+        //
+        // カラム(表示列)項目
+        //
+        protected AtWidget.TableContents_ TableContents { get; }
+        public ObservableCollection<AtWidget.Column> Columns
+        {
+            get { return TableContents.Columns; }
+        }
+
+        public void AddColumn()
+        {
+            new AtWidget.Column(Widget.TableContents);
+        }
+        public void DeleteColumn(AtWidget.Column column)
+        {
+            column?.Dispose();
+        }
+        public int MoveColumn(AtWidget.Column column, bool up)
+        {
+            var columns = Widget.TableContents.Columns;
+
+            // カラムの位置を取得
+            var to = columns.IndexOf(column);
+
+            // 移動先を算出
+            var from = to + (up ? -1 : 1);
+
+            // 移動先が上下限に達している場合は、無移動にする
+            if (from < 0) from = 0;
+            if (from > columns.Count - 1) from = columns.Count - 1;
+
+            // カラムを移動
+            if (to != from)
+            {
+                columns.Move(to, from);
+            }
+
+            // 最新の移動先（カラムの位置）を戻す
+            return from;
+        }
+
+        //
+        // フィルター項目
+        //
+        public ObservableCollection<AtDataModel.Filter> Filters
+        {
+            get { return _widget.ReferDataModel().Filters; }
+        }
+        public void AddFilter()
+        {
+            _widget.ReferDataModel().Filters.Add(new AtDataModel.Filter(""));
+        }
+        public void DeleteFilter(AtDataModel.Filter filter)
+        {
+            if (filter == null) return;
+            _widget.ReferDataModel().Filters.Remove(filter);
+            filter.Dispose();
+        }
+
+    }
+
+    public class ViewCarouselOption : TableWidgetOption<Metadata.ViewCarouselInfo>
+    {
+        public ViewCarouselOption(AtWidget widget) : base(widget)
+        {
+        }
+    }
+
+    /// <summary>
+    /// BoMテーブルのクラスです
+    /// </summary>
+    public class BoMTableOption : TableWidgetOption<Metadata.BoMTableInfo>
+    {
+        public BoMTableOption(AtWidget widget) : base(widget)
+        {
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using FirstFloor.ModernUI.Windows.Controls;
+using System.Windows;
+
+namespace AtUI
+{
+    /// <summary>
+    /// AtMainWindow.xaml の相互作用ロジック
+    /// </summary>
+    public partial class AtMainWindow : ModernWindow
+    {
+        public static AtMainWindow MainWindow
+        {
+            // 下記のビューとして使われてしまうと、Current.MainWindowが、プロパティとして呼出されなくなる問題が発生するので、
+            // 名称を衝突してる副作用を防ぐたに、わざと衝突しない名称のビューを明示的に定義しします。
+            get { return Application.Current.MainWindow as AtMainWindow; }
+            set { }
+        }
+        public static AtUI.Pages.ViewModels.AtFormulaViewModel FormulaViewModel
+        {
+            get { return MainWidowViewModel.FormulaViewModel; }
+            set { }
+        }
+        public static AtUI.Pages.ViewModels.AtMainWindowViewModel MainWidowViewModel
+        {
+            get { return MainWindow.DataContext as AtUI.Pages.ViewModels.AtMainWindowViewModel; }
+            set { }
+        }
+
+        public AtMainWindow()
+        {
+            InitializeComponent();
+
+            this.DataContext = new Pages.ViewModels.AtMainWindowViewModel();
+
+            // Owner設定でlogを表示する
+            var helper = new System.Windows.Interop.WindowInteropHelper(this);
+            helper.Owner = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
+        }
+    }
+}

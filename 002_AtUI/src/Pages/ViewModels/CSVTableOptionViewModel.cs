@@ -1,0 +1,27 @@
+using System.Windows.Controls;
+using AtFormula;
+using AtFormula.Metadata;
+using AtFormulaAnalyzer;
+using AtProtocol.Request;
+using AtProtocol.Status;
+using AtProtocol.Widgets;
+using AtUtility;
+using FirstFloor.ModernUI.Windows.Controls;
+using Microsoft.CSharp.RuntimeBinder;
+using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
+using static AtFormula.AtWidget;
+namespace AtUI.Pages.ViewModels
+{
+    public class CSVTableOptionViewModel : TableWidgetOptionViewModel<CSVTableOption, CSVTableColumn, CSVTableFilterVM>
+    {
+        public ReactiveProperty<bool> IsShowEmptyTableAtStartup { get; }
+
+        public CSVTableOptionViewModel(CSVTableOption option) : base(option, c => VMPool.Get<Column, CSVTableColumn>(c))
+        {
+            IsShowEmptyTableAtStartup = option.ToReactivePropertyAsSynchronized(x => x.IsShowEmptyTableAtStartup)
+                .AddTo(CompositeDisposable);
+        }
+
+    }
+}

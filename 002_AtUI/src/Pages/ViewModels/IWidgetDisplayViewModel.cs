@@ -1,0 +1,9 @@
+using Reactive.Bindings;
+
+namespace AtUI.Pages.ViewModels
+{
+    public interface IWidgetDisplayViewModel
+    {
+        ReactiveProperty<bool> HasErrors { get; }
+    }
+}

@@ -1,0 +1,35 @@
+using System.IO;
+using System.Reflection;
+
+namespace Elysium.SettingUtility
+{
+    internal class LoadImpl<Type> where Type : class
+    {
+        private string _typeName;
+        public LoadImpl(string typeName)
+        {
+            _typeName = typeName;
+        }
+
+        public Type Load(string directory, Common.IProductInfo productInfo)
+        {
+            var strAsmPath = Path.Combine(string.IsNullOrEmpty(directory) ? Loader.Directory : directory, Loader.DllFileName);
+            if (!File.Exists(strAsmPath))
+                return null;
+
+            var type = Assembly.LoadFrom(strAsmPath).GetType(TypeName);
+            var args = new object[] { productInfo };
+            Type instance = null;
+
+            try
+            {
+                instance = System.Activator.CreateInstance(type, args) as Type;
+            }
+            catch { }
+
+            return instance;
+        }
+
+        public string TypeName { get { return _typeName; } }
+    }
+}
