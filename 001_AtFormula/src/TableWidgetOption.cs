@@ -102,3 +102,64 @@ namespace AtFormula
         }
     }
 }
+
+namespace AtFormula
+{
+    /// <summary>
+    /// PMI表のクラスです
+    /// </summary>
+    public class PMITableOption : TableWidgetOption<Metadata.PMITableInfo>
+    {
+        public PMITableOption(AtWidget widget) : base(widget)
+        {
+            PmiFilter = new PMIFilterOption(widget.ReferDataModel());
+        }
+
+        /// <summary>
+        /// PMIの種類による絞り込み
+        /// </summary>
+        public PMIFilterOption PmiFilter { get; }
+    }
+
+    /// <summary>
+    /// CSV表のクラスです
+    /// </summary>
+    public class CSVTableOption : TableWidgetOption<Metadata.CSVTableInfo>
+    {
+        public CSVTableOption(AtWidget widget) : base(widget)
+        {
+        }
+
+        /// <summary>
+        /// 起動時に空の表を表示するか否か
+        /// </summary>
+        public bool IsShowEmptyTableAtStartup
+        {
+            get => TableContents.IsShowEmptyTableAtStartup;
+            set
+            {
+                TableContents.IsShowEmptyTableAtStartup = value;
+                OnPropertyChanged();
+            }
+        }
+    }
+
+    /// <summary>
+    /// ユーザー属性表のクラスです。キーと値の2列を持ちます。
+    /// </summary>
+    public class UserAttributeTableOption : TableWidgetOption<Metadata.UserAttributeTableInfo>
+    {
+        public UserAttributeTableOption(AtWidget widget) : base(widget)
+        {
+            if (Columns.Count == 0)
+            {
+                new AtWidget.Column(TableContents) { ObjectKey = UserAttributeHeaderKey.Key.ToString() };
+                new AtWidget.Column(TableContents) { ObjectKey = UserAttributeHeaderKey.Value.ToString() };
+            }
+        }
+
+        public AtWidget.Column KeyColumn => Columns[0];
+
+        public AtWidget.Column ValueColumn => Columns[1];
+    }
+}

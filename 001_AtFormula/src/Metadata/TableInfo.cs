@@ -55,4 +55,33 @@ namespace AtFormula.Metadata
             return result;
         }
     }
+
+    /// <summary>
+    /// ビューカルーセルウィジェット情報
+    /// </summary>
+    public class ViewCarouselInfo : TableInfo
+    {
+        public ViewCarouselInfo() : base("ViewCarousel.json")
+        {
+        }
+    }
+
+    /// <summary>
+    /// 表ウィジェット情報の基底
+    /// </summary>
+    public abstract class TableInfo : WidgetInfo
+    {
+        public TableInfo(string resource) : base(resource)
+        {
+        }
+
+        /// <summary>
+        /// デフォルトの外観情報を作成する。
+        /// </summary>
+        /// <returns>デフォルト外観情報。</returns>
+        public override AtAppearance CreateDefaultAppearance()
+        {
+            return new AtAppearance(AtFormula.Instance.Layout);
+        }
+    }
 }

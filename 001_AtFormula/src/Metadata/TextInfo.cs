@@ -40,4 +40,17 @@ namespace AtFormula.Metadata
         {
         }
     }
+
+    /// <summary>
+    /// テキストウィジェット情報の基底
+    /// </summary>
+    /// <remarks>
+    /// デフォルトの外観情報は持たない。
+    /// </remarks>
+    public abstract class TextInfo : WidgetInfo
+    {
+        public TextInfo(string resource) : base(resource)
+        {
+        }
+    }
 }
