@@ -32,5 +32,21 @@ namespace AtFormula
         /// フォーミュラファイルの読込中か否か
         /// </summary>
         public bool LoadingFormula { get; private set; }
+
+        /// <summary>
+        /// フォーミュラをファイルに保存する。
+        /// </summary>
+        public void Save(string path)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// フォーミュラをファイルから読み込む。
+        /// </summary>
+        public void Load(string path)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

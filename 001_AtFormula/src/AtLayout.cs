@@ -76,7 +76,7 @@ namespace AtFormula
     {
         private string _backgroundColor;
         private string _borderColor;
-        private int _borderThickness;
+        private double _borderThickness;
         private double _fontSize;
         private string _textColor;
         private string _highlightColor;
@@ -85,6 +85,11 @@ namespace AtFormula
         private double? _backgroundAlphaOf3D;
         private bool _display3dToolbar;
         private bool _displayClippingPlane;
+        private bool _verticalCarousel;
+        private int _numberOfThumbnailsPerView;
+        private int _numberOfRows;
+        private int _numberOfColumns;
+        private double _scrollBarSize;
 
         public AtAppearance(AtLayout layout)
         {
@@ -102,7 +107,7 @@ namespace AtFormula
 
         public string BorderColor { get => _borderColor; set => SetProperty(ref _borderColor, value); }
 
-        public int BorderThickness { get => _borderThickness; set => SetProperty(ref _borderThickness, value); }
+        public double BorderThickness { get => _borderThickness; set => SetProperty(ref _borderThickness, value); }
 
         public double FontSize { get => _fontSize; set => SetProperty(ref _fontSize, value); }
 
@@ -119,6 +124,16 @@ namespace AtFormula
         public bool Display3dToolbar { get => _display3dToolbar; set => SetProperty(ref _display3dToolbar, value); }
 
         public bool DisplayClippingPlane { get => _displayClippingPlane; set => SetProperty(ref _displayClippingPlane, value); }
+
+        public bool VerticalCarousel { get => _verticalCarousel; set => SetProperty(ref _verticalCarousel, value); }
+
+        public int NumberOfThumbnailsPerView { get => _numberOfThumbnailsPerView; set => SetProperty(ref _numberOfThumbnailsPerView, value); }
+
+        public int NumberOfRows { get => _numberOfRows; set => SetProperty(ref _numberOfRows, value); }
+
+        public int NumberOfColumns { get => _numberOfColumns; set => SetProperty(ref _numberOfColumns, value); }
+
+        public double ScrollBarSize { get => _scrollBarSize; set => SetProperty(ref _scrollBarSize, value); }
 
         protected override void OnDispose()
         {

@@ -54,6 +54,7 @@ namespace AtFormula
         }
 
         private string _id;
+        private string _dataModelId;
         private string _placeholderName;
         private WidgetType? _displayType;
         private ActualWidgetType? _type;
@@ -72,7 +73,7 @@ namespace AtFormula
         public AtWidget(string id, string dataModelId)
         {
             _id = id;
-            DataModelId = dataModelId;
+            _dataModelId = dataModelId;
         }
 
         public string Id { get => _id; set => SetProperty(ref _id, value); }
@@ -80,7 +81,7 @@ namespace AtFormula
         /// <summary>
         /// データモデルのID（ウィジェット毎に1つ）
         /// </summary>
-        public string DataModelId { get; }
+        public string DataModelId { get => _dataModelId; set => SetProperty(ref _dataModelId, value); }
 
         /// <summary>
         /// PDFフォームのフィールド名

@@ -29,14 +29,14 @@ namespace AtFormula
         /// </summary>
         public class Candidate
         {
-            public AtWidget Target { get; set; }
+            public object Target { get; set; }
             public WidgetEvent Event { get; set; }
             public WidgetAction Action { get; set; }
         }
 
         private readonly IDisposable _subscription;
         private AtWidget _triggerWidget;
-        private AtWidget _targetWidget;
+        private object _targetWidget;
         private ServiceInfo _service;
         private RenderModeType? _renderMode;
         private AtWidget _viewCarouselWidget;
@@ -62,7 +62,12 @@ namespace AtFormula
 
         public AtWidget TriggerWidget { get => _triggerWidget; set { if (SetProperty(ref _triggerWidget, value)) Update(); } }
 
-        public AtWidget TargetWidget { get => _targetWidget; set { if (SetProperty(ref _targetWidget, value)) Update(); } }
+        /// <summary>
+        /// ターゲットのウィジェット
+        /// </summary>
+        public object TargetWidget { get => _targetWidget; set { if (SetProperty(ref _targetWidget, value)) Update(); } }
+
+        private AtWidget Target => TargetWidget as AtWidget;
 
         /// <summary>
         /// 文書のサービス（printViews、openURL）
@@ -86,7 +91,7 @@ namespace AtFormula
         /// <summary>
         /// ターゲットの表の列（フィルタ列の候補）
         /// </summary>
-        public ObservableCollection<AtWidget.Column> AllColumns => TargetWidget?.TableContents?.Columns;
+        public ObservableCollection<AtWidget.Column> AllColumns => Target?.TableContents?.Columns;
 
         public List<AtWidget.Column> FilterColumns { get => _filterColumns; set => SetProperty(ref _filterColumns, value); }
 
@@ -105,26 +110,26 @@ namespace AtFormula
         /// <summary>
         /// 表以外のトリガーで表を絞り込む時、絞り込む列を選べる
         /// </summary>
-        public bool CanSelectFilterColumn => TargetWidget?.TableContents != null && TriggerWidget?.TableContents == null;
+        public bool CanSelectFilterColumn => Target?.TableContents != null && TriggerWidget?.TableContents == null;
 
         public bool CanInputPropertyKey => TriggerWidget?.TableContents != null && (TargetWidget != null || Service != null);
 
-        public bool CanInputTargetPropertyKey => TargetWidget?.TableContents != null && TriggerWidget?.TableContents != null;
+        public bool CanInputTargetPropertyKey => Target?.TableContents != null && TriggerWidget?.TableContents != null;
 
         /// <summary>
         /// ターゲットからトリガーへの逆向きの結び付けが可能か否か
         /// </summary>
-        public bool CanSelectReverseTriggerAction => TriggerWidget != null && TargetWidget != null && FindConnection(TargetWidget, TriggerWidget) != null;
+        public bool CanSelectReverseTriggerAction => TriggerWidget != null && TargetWidget != null && FindConnection(Target, TriggerWidget) != null;
 
         /// <summary>
         /// 逆向きのトリガー/アクションがまだなく、追加できるか否か
         /// </summary>
         public bool CanSetReverseTriggerAction => CanSelectReverseTriggerAction
-            && !AtFormula.Instance.Relation.TriggerActions.Any(x => x.TriggerWidget == TargetWidget && x.TargetWidget == TriggerWidget);
+            && !AtFormula.Instance.Relation.TriggerActions.Any(x => x.TriggerWidget == Target && x.TargetWidget == TriggerWidget);
 
-        public bool IsWdgtDispType(AtWidget widget, WidgetType displayType)
+        public bool IsWdgtDispType(object widget, WidgetType displayType)
         {
-            return widget?.DisplayType == displayType;
+            return (widget as AtWidget)?.DisplayType == displayType;
         }
 
         private static IEnumerable<WidgetEvent> EventsOf(AtWidget widget) => widget?.Option?.Info.Events ?? Enumerable.Empty<WidgetEvent>();
@@ -165,7 +170,7 @@ namespace AtFormula
             {
                 item.Dispose();
             }
-            var connection = FindConnection(TriggerWidget, TargetWidget);
+            var connection = FindConnection(TriggerWidget, Target);
             var serviceEvent = Service == null ? null : EventsOf(TriggerWidget).FirstOrDefault();
             var triggerEvent = connection?.Event ?? serviceEvent;
             if (triggerEvent != null)
@@ -176,7 +181,7 @@ namespace AtFormula
             }
             if (connection != null)
             {
-                connection.Action.SetListener(this, TargetWidget);
+                connection.Action.SetListener(this, Target);
             }
             else if (serviceEvent != null)
             {

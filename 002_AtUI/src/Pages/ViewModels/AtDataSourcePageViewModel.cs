@@ -8,8 +8,6 @@ using System;
 using System.Windows.Input;
 using System.Reactive.Linq;
 // ALT+SHIFT+F10 でローカライゼーション
-using Localizability = AtUI.Properties.Resources;
-using AtBase;
 using static System.String;
 using AtUI.Pages.ViewModels;
 using Reactive.Bindings.Extensions;

@@ -14,7 +14,6 @@ using System.Reactive;
 using System.Windows.Forms;
 using System.Drawing;
 using AtFormula;
-using AtBase.AtUtilities.AtDialog;
 
 namespace AtUI.Pages.ViewModels
 {

@@ -8,7 +8,6 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Windows;
 using AtFormula;
-using AtUI.Collections;
 using FirstFloor.ModernUI.Presentation;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

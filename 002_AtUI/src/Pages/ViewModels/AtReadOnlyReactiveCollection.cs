@@ -123,7 +123,7 @@ namespace AtUI.Pages.ViewModels
             return new AtReadOnlyReactiveCollection<U>(
                 collectionChanged.Select(x => new CollectionChanged<U>() 
                 { Action = x.Action, Index = x.Index, OldIndex = x.OldIndex, 
-                    Value = (x.Value != null) ? ((x.Action == NotifyCollectionChangedAction.Add || x.Action == NotifyCollectionChangedAction.Replace) ? converter.Invoke(x.Value) : default(U)) : default(U) }),
+                    Values = new[] { (x.Value != null) ? ((x.Action == NotifyCollectionChangedAction.Add || x.Action == NotifyCollectionChangedAction.Replace) ? converter.Invoke(x.Value) : default(U)) : default(U) } }),
                 collection, scheduler, disposeElement
             );
         }

@@ -1,4 +1,3 @@
-using AtBase;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Reactive.Bindings;

@@ -1,4 +1,3 @@
-using AtBase;
 using AtFormula;
 using AtFormula.AtDataModel;
 using Reactive.Bindings;

@@ -1,11 +1,6 @@
 using System.Windows.Controls;
 using AtFormula;
 using AtFormula.Metadata;
-using AtFormulaAnalyzer;
-using AtProtocol.Request;
-using AtProtocol.Status;
-using AtProtocol.Widgets;
-using AtUtility;
 using FirstFloor.ModernUI.Windows.Controls;
 using Microsoft.CSharp.RuntimeBinder;
 using Reactive.Bindings;

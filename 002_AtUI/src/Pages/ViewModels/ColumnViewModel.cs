@@ -1,4 +1,3 @@
-using AtBase;
 using AtFormula;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

@@ -1,10 +1,7 @@
 namespace AtUI.Pages.ViewModels
 {
-	using AtBase;
 
 	using AtFormula;
-	using AtFormula.AtWidget;
-	using AtFormula.AtWidget.CvItem;
 	using AtFormula.Metadata;
 
 	using Reactive.Bindings;

@@ -2,11 +2,8 @@ namespace AtUI.Pages.ViewModels
 {
 	using System.Windows.Forms;
 
-	using AtBase;
 
 	using AtFormula;
-	using AtFormula.AtWidget;
-	using AtFormula.AtWidget.CvItem;
 	using AtFormula.Metadata;
 
 	using Reactive.Bindings;

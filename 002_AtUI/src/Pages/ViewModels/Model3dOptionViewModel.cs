@@ -19,7 +19,7 @@ namespace AtUI.Pages.ViewModels {
 			DefaultViewType = option.Model3dContents.ToReactivePropertyAsSynchronized(x => x.DefaultViewType)
 				.AddTo(CompositeDisposable);
 			DefaultViewName = option.Model3dContents.ObserveProperty(x => x.DefaultViewName)
-				.ToReactiveProperty(null)
+				.ToReactiveProperty((string)null)
 				.SetValidateAttributeEx(() => DefaultViewName, this)
 				.AddTo(CompositeDisposable);
 			DefaultViewName.Subscribe(x => {

@@ -6,7 +6,6 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using AtFormula;
 using AtFormula.Metadata;
-using AtUtility;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using static AtFormula.AtWidget;

@@ -7,11 +7,8 @@ using AtFormula;
 using AtFormula.Metadata;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using AtFormula.Utility;
 using System;
 using System.Collections.ObjectModel;
-using AtProtocol.Widgets;
-using AtUI.Models.BOM;
 using static AtFormula.AtWidget;
 
 namespace AtUI.Pages.ViewModels

@@ -1,4 +1,3 @@
-using AtBase;
 using AtFormula.AtDataModel;
 using static AtFormula.AtWidget;
 using Reactive.Bindings;
