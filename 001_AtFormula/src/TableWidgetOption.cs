@@ -35,7 +35,7 @@ namespace AtFormula
 
         public void AddColumn()
         {
-            new AtWidget.Column(Widget.TableContents);
+            new AtWidget.Column(TableContents);
         }
         public void DeleteColumn(AtWidget.Column column)
         {
@@ -43,7 +43,7 @@ namespace AtFormula
         }
         public int MoveColumn(AtWidget.Column column, bool up)
         {
-            var columns = Widget.TableContents.Columns;
+            var columns = TableContents.Columns;
 
             // カラムの位置を取得
             var to = columns.IndexOf(column);
