@@ -11,7 +11,7 @@ namespace AtFormula.AtDataModel
     {
         private string _id;
         private DataType? _type;
-        private string _dataSourceId;
+        private AtDataSource _dataSource;
         private OptionList _options;
 
         public DataModel(string id)
@@ -24,22 +24,28 @@ namespace AtFormula.AtDataModel
 
         public DataType? Type { get => _type; set => SetProperty(ref _type, value); }
 
-        public string DataSourceId { get => _dataSourceId; set => SetProperty(ref _dataSourceId, value); }
+        /// <summary>
+        /// データソースのID
+        /// </summary>
+        public string DataSourceId => _dataSource?.Id;
 
         public AtDataSource DataSource
         {
-            get => _dataSourceId == null ? null : AtFormula.Instance.Metadata.DataSources.FirstOrDefault(x => x.Id == _dataSourceId);
+            get => _dataSource;
             set
             {
-                var prev = DataSource;
-                if (prev == value)
+                var prev = _dataSource;
+                if (SetProperty(ref _dataSource, value))
                 {
-                    return;
+                    OnDataSourceIdChanged();
+                    AtFormula.Publish(new Interactions.DataSourceChanged(this, value, prev));
                 }
-                DataSourceId = value?.Id;
-                OnPropertyChanged(nameof(DataSource));
-                AtFormula.Publish(new Interactions.DataSourceChanged(this, value, prev));
             }
+        }
+
+        internal void OnDataSourceIdChanged()
+        {
+            OnPropertyChanged(nameof(DataSourceId));
         }
 
         public ObservableCollection<Filter> Filters { get; } = new ObservableCollection<Filter>();

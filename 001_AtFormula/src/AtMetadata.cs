@@ -49,9 +49,9 @@ namespace AtFormula
                 var prevId = _id;
                 if (SetProperty(ref _id, value))
                 {
-                    foreach (var dataModel in AtFormula.Instance.Metadata.DataModels.Where(x => x.DataSourceId != null && x.DataSourceId == prevId))
+                    foreach (var dataModel in AtFormula.Instance.Metadata.DataModels.Where(x => x.DataSource == this))
                     {
-                        dataModel.DataSourceId = value;
+                        dataModel.OnDataSourceIdChanged();
                     }
                     AtFormula.Publish(new Interactions.IdChanged(this, prevId));
                 }

@@ -11,10 +11,10 @@ namespace AtUI.Pages.ViewModels
         public AtMainWindowViewModel()
         {
             FormulaViewModel = new AtFormulaViewModel().AddTo(CompositeDisposable);
-            DataSourcePage = new ReactiveProperty<AtDataSourcePageViewModel>(new AtDataSourcePageViewModel()).AddTo(CompositeDisposable);
-            LayerPage = new ReactiveProperty<AtLayerPageViewModel>(new AtLayerPageViewModel()).AddTo(CompositeDisposable);
-            WidgetPage = new ReactiveProperty<AtWidgetPageViewModel>(new AtWidgetPageViewModel()).AddTo(CompositeDisposable);
-            TriggerActionPage = new ReactiveProperty<AtTriggerActionPageViewModel>(new AtTriggerActionPageViewModel()).AddTo(CompositeDisposable);
+            DataSourcePage = new ReactiveProperty<AtDataSourcePageViewModel>(new AtDataSourcePageViewModel().AddTo(CompositeDisposable)).AddTo(CompositeDisposable);
+            LayerPage = new ReactiveProperty<AtLayerPageViewModel>(new AtLayerPageViewModel().AddTo(CompositeDisposable)).AddTo(CompositeDisposable);
+            WidgetPage = new ReactiveProperty<AtWidgetPageViewModel>(new AtWidgetPageViewModel().AddTo(CompositeDisposable)).AddTo(CompositeDisposable);
+            TriggerActionPage = new ReactiveProperty<AtTriggerActionPageViewModel>(new AtTriggerActionPageViewModel().AddTo(CompositeDisposable)).AddTo(CompositeDisposable);
         }
 
         public AtFormulaViewModel FormulaViewModel { get; }

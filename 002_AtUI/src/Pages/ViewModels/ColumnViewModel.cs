@@ -48,7 +48,7 @@ namespace AtUI.Pages.ViewModels
                     AddTo(CompositeDisposable);
 
             column.
-                ObserveProperty(x => x.Size).
+                ObserveProperty(x => x.Size, false).
                 Subscribe(_ => ValidateAllColumnSize()).
                 AddTo(CompositeDisposable);
 
