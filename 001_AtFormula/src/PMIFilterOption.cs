@@ -40,7 +40,8 @@ namespace AtFormula
             get
             {
                 var types = GetPMITypes().ToList();
-                return Enum.GetValues(typeof(PMIPropertyKey)).Cast<PMIPropertyKey>().Where(x => TypesHaving(x).Any(types.Contains));
+                // Attributes（ユーザー属性）は種類によらない
+                return Enum.GetValues(typeof(PMIPropertyKey)).Cast<PMIPropertyKey>().Where(x => x != PMIPropertyKey.Attributes && TypesHaving(x).Any(types.Contains));
             }
         }
 
