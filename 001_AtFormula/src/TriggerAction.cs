@@ -32,6 +32,11 @@ namespace AtFormula
             public object Target { get; set; }
             public WidgetEvent Event { get; set; }
             public WidgetAction Action { get; set; }
+
+            // 同じターゲットの候補は同じ項目とみなす
+            public override bool Equals(object obj) => obj is Candidate other && other.Target == Target;
+
+            public override int GetHashCode() => Target.GetHashCode();
         }
 
         private readonly IDisposable _subscription;
@@ -60,7 +65,20 @@ namespace AtFormula
 
         private static ObservableCollection<AtWidget> Widgets => AtFormula.Instance.Layout.Widgets;
 
-        public AtWidget TriggerWidget { get => _triggerWidget; set { if (SetProperty(ref _triggerWidget, value)) Update(); } }
+        public AtWidget TriggerWidget
+        {
+            get => _triggerWidget;
+            set
+            {
+                // 候補を更新してから変更を通知する
+                if (value != _triggerWidget)
+                {
+                    _triggerWidget = value;
+                    Update();
+                    OnPropertyChanged();
+                }
+            }
+        }
 
         /// <summary>
         /// ターゲットのウィジェット
@@ -151,12 +169,25 @@ namespace AtFormula
             Reset(ViewCarouselWidgetCandidates, Widgets.Where(w => w.Type == ActualWidgetType.Carousel));
         }
 
+        // 候補の一覧を差分で更新する（一覧から外れた項目のビューモデルは破棄されるため、残る項目はそのままにする）
         private static void Reset<T>(ObservableCollection<T> collection, IEnumerable<T> items)
         {
-            collection.Clear();
-            foreach (var item in items.ToList())
+            var list = items.ToList();
+            foreach (var item in collection.Except(list).ToList())
             {
-                collection.Add(item);
+                collection.Remove(item);
+            }
+            for (var i = 0; i < list.Count; i++)
+            {
+                var index = collection.IndexOf(list[i]);
+                if (index < 0)
+                {
+                    collection.Insert(i, list[i]);
+                }
+                else if (index != i)
+                {
+                    collection.Move(index, i);
+                }
             }
         }
 
