@@ -6,7 +6,7 @@ namespace AtFormula
     /// <summary>
     /// フォーミュラ（3D-PDFテンプレート）全体です。
     /// </summary>
-    public class AtFormula
+    public partial class AtFormula
     {
         private static readonly Subject<object> _interaction = new Subject<object>();
 
@@ -32,21 +32,5 @@ namespace AtFormula
         /// フォーミュラファイルの読込中か否か
         /// </summary>
         public bool LoadingFormula { get; private set; }
-
-        /// <summary>
-        /// フォーミュラをファイルに保存する。
-        /// </summary>
-        public void Save(string path)
-        {
-            throw new NotImplementedException();
-        }
-
-        /// <summary>
-        /// フォーミュラをファイルから読み込む。
-        /// </summary>
-        public void Load(string path)
-        {
-            throw new NotImplementedException();
-        }
     }
 }
