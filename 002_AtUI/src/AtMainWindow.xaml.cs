@@ -36,5 +36,53 @@ namespace AtUI
             var helper = new System.Windows.Interop.WindowInteropHelper(this);
             helper.Owner = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
         }
+
+        private const string FormulaFileFilter = "Formula (*.json)|*.json";
+        private const string PdfFileFilter = "PDF (*.pdf)|*.pdf";
+
+        private AtUI.Pages.ViewModels.AtFormulaViewModel CurrentFormulaViewModel
+        {
+            get { return (DataContext as AtUI.Pages.ViewModels.AtMainWindowViewModel)?.FormulaViewModel; }
+        }
+
+        // ファイル → フォーミュラを開く
+        private void OpenFormula_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog { Filter = FormulaFileFilter };
+            if (dialog.ShowDialog(this) == true)
+            {
+                CurrentFormulaViewModel?.Open.Execute(dialog.FileName);
+            }
+        }
+
+        // ファイル → フォーミュラを保存
+        private void SaveFormula_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new Microsoft.Win32.SaveFileDialog { Filter = FormulaFileFilter, DefaultExt = ".json" };
+            if (dialog.ShowDialog(this) == true)
+            {
+                CurrentFormulaViewModel?.Save.Execute(dialog.FileName);
+            }
+        }
+
+        // ファイル → PDFを読み込む（ホストに依頼）
+        private void LoadPdf_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog { Filter = PdfFileFilter };
+            if (dialog.ShowDialog(this) == true)
+            {
+                CurrentFormulaViewModel?.LoadPdf.Execute(dialog.FileName);
+            }
+        }
+
+        // ファイル → PDFを保存（ホストに依頼）
+        private void SavePdf_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new Microsoft.Win32.SaveFileDialog { Filter = PdfFileFilter, DefaultExt = ".pdf" };
+            if (dialog.ShowDialog(this) == true)
+            {
+                CurrentFormulaViewModel?.SavePdf.Execute(dialog.FileName);
+            }
+        }
     }
 }

@@ -55,10 +55,18 @@ namespace AtUI.Pages.ViewModels
             {
                 // CV結果のウィジェットは各1つのため、CV結果のデータソースも1つまで
                 var usedByOther = Formula.Metadata.DataSources.Any(x => x != Model && x.Type == AtFormula.DataSourceType.CvResult);
-                SelectableDataSourceTypes.Clear();
-                SelectableDataSourceTypes.AddRangeOnScheduler(AtEnumViewModel<DataSourceType>.Values
-                    .Where(x => !usedByOther || x.Value != AtFormula.DataSourceType.CvResult));
+                var allowed = AtEnumViewModel<DataSourceType>.Values.Where(x => !usedByOther || x.Value != AtFormula.DataSourceType.CvResult).ToList();
+                // 選択中の種類は残したまま、選べない種類だけを外す
+                foreach (var type in SelectableDataSourceTypes.Except(allowed).ToList())
+                {
+                    SelectableDataSourceTypes.Remove(type);
+                }
+                foreach (var type in allowed.Where(x => !SelectableDataSourceTypes.Contains(x)))
+                {
+                    SelectableDataSourceTypes.Insert(allowed.IndexOf(type), type);
+                }
             }).AddTo(CompositeDisposable);
+            DropDownOpen.Execute();
 
             Encoding = model.ToReactivePropertyAsSynchronized(x => x.Encoding, x => AtDataSourcePageViewModel.GetEncodingItem(x), x => x?.Name)
                 .AddTo(CompositeDisposable);
