@@ -140,14 +140,9 @@ namespace AtFormula
                 {
                     return;
                 }
-                var prev = _layer;
-                prev?.Widgets.Remove(this);
+                LeaveLayer();
                 _layer = value ?? AtLayer.CreateLayer(AtLayer.GetUniqueLayerName(AtLayer.AUTOGEN_PREFIX + Id), null);
                 _layer.Widgets.Add(this);
-                if (prev != null && !AtLayer.IsNonAutogenLayer(prev))
-                {
-                    prev.Delete(true);
-                }
                 OnPropertyChanged(nameof(Layer));
             }
         }
@@ -176,12 +171,20 @@ namespace AtFormula
             Option?.Dispose();
             Appearance?.Dispose();
             ReferDataModel()?.Dispose();
+            LeaveLayer();
+            AtFormula.Instance.Layout.Widgets.Remove(this);
+        }
+
+        /// <summary>
+        /// 置かれたレイヤーから外れる。自動生成レイヤーは削除する。
+        /// </summary>
+        private void LeaveLayer()
+        {
             _layer?.Widgets.Remove(this);
             if (_layer != null && !AtLayer.IsNonAutogenLayer(_layer))
             {
                 _layer.Delete(true);
             }
-            AtFormula.Instance.Layout.Widgets.Remove(this);
         }
 
         #region オブジェクトキー
