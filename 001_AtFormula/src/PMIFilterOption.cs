@@ -9,7 +9,7 @@ namespace AtFormula
     /// </summary>
     public class PMIFilterOption : AtFormulaBase
     {
-        public const string TypeObjectKey = "type";
+        public static readonly string TypeObjectKey = AtWidget.ToSystemObjectKey(nameof(PMIPropertyKey.PMIType));
 
         public PMIFilterOption(AtDataModel.DataModel dataModel)
         {
@@ -21,6 +21,7 @@ namespace AtFormula
                 {
                     Filter.FilterStrings.Add(type);
                 }
+                Filter.FilterString = string.Join(",", Filter.FilterStrings);
                 dataModel.Filters.Add(Filter);
             }
         }
@@ -76,6 +77,7 @@ namespace AtFormula
             {
                 Filter.FilterStrings.Remove(type.ToString());
             }
+            Filter.FilterString = string.Join(",", Filter.FilterStrings);
             OnPropertyChanged(propertyName);
         }
 

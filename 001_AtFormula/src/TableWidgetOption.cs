@@ -153,8 +153,8 @@ namespace AtFormula
         {
             if (Columns.Count == 0)
             {
-                new AtWidget.Column(TableContents) { ObjectKey = UserAttributeHeaderKey.Key.ToString() };
-                new AtWidget.Column(TableContents) { ObjectKey = UserAttributeHeaderKey.Value.ToString() };
+                new AtWidget.Column(TableContents) { ObjectKey = UserAttributeHeaderKey.Key.ToString().ToLower() };
+                new AtWidget.Column(TableContents) { ObjectKey = UserAttributeHeaderKey.Value.ToString().ToLower() };
             }
         }
 

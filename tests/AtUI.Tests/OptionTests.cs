@@ -94,6 +94,8 @@ namespace AtUI.Tests
         public void PmiTable_EveryTypeUncheckedIsAnErrorAndColumnsFollowTheChosenTypes()
         {
             var vm = OptionViewModel<PMITableOptionViewModel>(WidgetType.PMITableWidget);
+            Assert.Equal("properties.PMIType", ((PMITableOption)vm.Model).PmiFilter.Filter.ObjectKey); // 編集画面を開いてもキーは残る
+            Assert.False(vm.PMITypeFilterSettings.Single().HasErrors.Value);
             var column = (PMITableColumn)vm.ColumnSettings.Single();
             var weldFlag = PMITableOptionViewModel.PropertyKeyToDispNameMap[PMIPropertyKey.WpoFlag];
             column.PropertyKey.Value = weldFlag;
@@ -149,6 +151,12 @@ namespace AtUI.Tests
             Assert.Equal(new[] { bom }, vm.CandidateBomTables);
             Assert.Same(bom, vm.SelectedBomTable.Value);
             Assert.Equal("enf", vm.Model.DataSource.Id);
+
+            var (key, value) = (vm.ColumnSettings[0], vm.ColumnSettings[1]);
+            Assert.EndsWith("(Name)", key.DisplayName);
+            key.Size.Value = "40";
+            value.Size.Value = "60";
+            Assert.False(key.Size.HasErrors || value.Size.HasErrors); // 幅の規則は表示中の列を見直す
 
             Formula.Layout.DeleteWidget(bom);
             Assert.True(vm.SelectedBomTable.HasErrors);

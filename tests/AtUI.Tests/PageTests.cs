@@ -34,18 +34,23 @@ namespace AtUI.Tests
         [Fact]
         public void DataSources_CvResultTypeAddsTheMissingCvWidgetsAndRemovesThem()
         {
-            using (var page = new AtDataSourcePageViewModel())
+            using (var main = new AtMainWindowViewModel()) // ウィンドウと同じく、4ページとも生きている
             {
+                var page = main.DataSourcePage.Value;
                 var existing = Formula.Layout.AddWidget();
                 existing.DisplayType = WidgetType.CvBar;
                 page.Add.Execute();
                 var source = page.DataSources[0];
+                source.DataSourceType.Value = AtEnumViewModel<DataSourceType>.Get(DataSourceType.ENF);
+                var bom = Formula.Layout.AddWidget();
+                bom.DisplayType = WidgetType.BoMTableWidget; // その編集画面がENFのデータソースを並べる
 
                 source.DataSourceType.Value = AtEnumViewModel<DataSourceType>.Get(DataSourceType.CvResult);
 
-                Assert.Equal(11, Formula.Layout.Widgets.Count);
-                Assert.Equal(AtWidget.CvWidgetTypes, Formula.Layout.Widgets.Select(x => x.Type).ToHashSet());
-                Assert.All(Formula.Layout.Widgets.Where(x => x != existing), x => Assert.Same(source.Model, x.Option.DataSource));
+                var cvWidgets = Formula.Layout.Widgets.Where(x => x != bom).ToList();
+                Assert.Equal(11, cvWidgets.Count);
+                Assert.Equal(AtWidget.CvWidgetTypes, cvWidgets.Select(x => x.Type).ToHashSet());
+                Assert.All(cvWidgets.Where(x => x != existing), x => Assert.Same(source.Model, x.Option.DataSource));
 
                 source.DropDownOpen.Execute();
                 Assert.Contains(AtEnumViewModel<DataSourceType>.Get(DataSourceType.CvResult), source.SelectableDataSourceTypes);
@@ -54,12 +59,14 @@ namespace AtUI.Tests
                 Assert.DoesNotContain(AtEnumViewModel<DataSourceType>.Get(DataSourceType.CvResult), page.DataSources[1].SelectableDataSourceTypes);
 
                 source.DataSourceType.Value = AtEnumViewModel<DataSourceType>.Get(DataSourceType.ENF);
-                Assert.Empty(Formula.Layout.Widgets);
+                Assert.Equal(new[] { bom }, Formula.Layout.Widgets);
+                source.Id.Value = "enf";
+                Assert.Equal("enf", source.Model.Id);
 
                 source.DataSourceType.Value = AtEnumViewModel<DataSourceType>.Get(DataSourceType.DQM);
                 page.SelectedDataSource.Value = source;
                 page.Delete.Execute();
-                Assert.Empty(Formula.Layout.Widgets);
+                Assert.Equal(new[] { bom }, Formula.Layout.Widgets);
             }
         }
 
@@ -188,15 +195,34 @@ namespace AtUI.Tests
         [Fact]
         public void Widgets_ChoosingATypeGivesOptionDisplayAndAppearanceViewModels()
         {
-            var widget = VMPool.Get(Formula.Layout.AddWidget());
-            Assert.Null(widget.Option.Value);
+            var textFilter = Formula.Layout.AddWidget();
+            textFilter.DisplayType = WidgetType.TextFilterWidget;
+            textFilter.Appearance = null; // 外観のビューモデル（WPFの色）はMonoでは作れない
+            using (var main = new AtMainWindowViewModel())
+            {
+                main.WidgetPage.Value.Add.Execute();
+                var widget = main.WidgetPage.Value.SelectedWidget.Value;
+                Assert.Null(widget.Option.Value);
 
-            widget.SelectedWidgetType.Value = AtEnumViewModel<WidgetType>.Get(WidgetType.BoMTableWidget);
+                widget.SelectedWidgetType.Value = AtEnumViewModel<WidgetType>.Get(WidgetType.BoMTableWidget);
 
-            Assert.IsType<BoMTableOptionViewModel>(widget.Option.Value);
-            Assert.IsType<WidgetDisplayViewModel>(widget.Display.Value);
-            Assert.IsType<DummyAppearance>(widget.Appearance.Value);
-            Assert.Equal(WidgetType.Table, widget.Model.DisplayType);
+                Assert.IsType<BoMTableOptionViewModel>(widget.Option.Value);
+                Assert.IsType<WidgetDisplayViewModel>(widget.Display.Value);
+                Assert.IsType<DummyAppearance>(widget.Appearance.Value);
+                Assert.Equal(WidgetType.Table, widget.Model.DisplayType);
+
+                // 表がトリガー/アクションの対象候補から外れても、ウィジェットの行は生きている
+                main.TriggerActionPage.Value.Add.Execute();
+                var triggerAction = main.TriggerActionPage.Value.SelectedTriggerAction.Value;
+                triggerAction.TriggerWidget.Value = VMPool.Get(textFilter);
+                Assert.Contains(widget, triggerAction.TargetWidgetCandidates);
+                widget.SelectedWidgetType.Value = AtEnumViewModel<WidgetType>.Get(WidgetType.StaticImage);
+                Assert.DoesNotContain(widget, triggerAction.TargetWidgetCandidates);
+                widget.WidgetName.Value = "Image";
+                Assert.Equal("Image", widget.Model.PlaceholderName);
+                widget.SelectedWidgetType.Value = AtEnumViewModel<WidgetType>.Get(WidgetType.PlainText);
+                Assert.Equal(WidgetType.PlainText, widget.Model.DisplayType);
+            }
         }
     }
 }

@@ -60,7 +60,7 @@ namespace AtUI.Pages.ViewModels
 
         public AtDataSourcePageViewModel()
         {
-            DataSources = Formula.Metadata.DataSources.ToReadOnlyReactiveCollection(x => VMPool.Get<AtDataSource, AtDataSourceViewModel>(x)).AddTo(CompositeDisposable);
+            DataSources = Formula.Metadata.DataSources.ToReadOnlyReactiveCollection(x => VMPool.Get<AtDataSource, AtDataSourceViewModel>(x), disposeElement: false).AddTo(CompositeDisposable);
 
             DataSources.ObserveElementObservableProperty(x => x.OnChangeTypeToCVResult).Subscribe(x => AddCVResultWidget(x.Instance.Model)).AddTo(CompositeDisposable);
             DataSources.ObserveElementObservableProperty(x => x.OnChangeTypeFromCVResult).Subscribe(_ => RemoveCVResultWidget()).AddTo(CompositeDisposable);

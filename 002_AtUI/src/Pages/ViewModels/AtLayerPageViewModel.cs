@@ -36,7 +36,7 @@ namespace AtUI.Pages.ViewModels
 
             // Create the Layers read-only reactive collection for the view
             Layers = _layers.ToFilteredReadOnlyObservableCollection(IsNonAutogenLayerOrLayerGroup)
-                            .ToReadOnlyReactiveCollection(x => VMPool.Get<AtLayer, AtLayerViewModel>(x))
+                            .ToReadOnlyReactiveCollection(x => VMPool.Get<AtLayer, AtLayerViewModel>(x), disposeElement: false)
                             .AddTo(CompositeDisposable);
 
             // Set the initial selected layer

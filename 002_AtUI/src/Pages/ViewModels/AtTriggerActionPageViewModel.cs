@@ -17,7 +17,7 @@ namespace AtUI.Pages.ViewModels
         public AtTriggerActionPageViewModel()
         {
             TriggerActions = Formula.Relation.TriggerActions
-                .ToReadOnlyReactiveCollection(x => VMPool.Get(x))
+                .ToReadOnlyReactiveCollection(x => VMPool.Get(x), disposeElement: false)
                 .AddTo(CompositeDisposable);
             SelectedTriggerAction = new ReactiveProperty<AtTriggerActionViewModel>().AddTo(CompositeDisposable);
 

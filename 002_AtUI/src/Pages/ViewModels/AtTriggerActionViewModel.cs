@@ -148,13 +148,15 @@ namespace AtUI.Pages.ViewModels
 
             TriggerWidgetCandidates = triggerAction.TriggerWidgetCandidates
                 .ToReadOnlyReactiveCollection(
-                    x => VMPool.Get(x)
+                    x => VMPool.Get(x),
+                    disposeElement: false
                 )
                 .AddTo(CompositeDisposable);
 
             _targetWidgetCandidates = triggerAction.TargetWidgetCandidates
                 .ToReadOnlyReactiveCollection(
-                    x => VMPool.Get(x.Target)
+                    x => VMPool.Get(x.Target),
+                    disposeElement: false
                 )
                 .AddTo(CompositeDisposable);
 
@@ -216,13 +218,15 @@ namespace AtUI.Pages.ViewModels
 
             Model3dWidgetCandidates = Model.Model3dWidgetCandidates
                 .ToReadOnlyReactiveCollection(
-                    x => VMPool.Get(x)
+                    x => VMPool.Get(x),
+                    disposeElement: false
                 )
                 .AddTo(CompositeDisposable);
 
             ViewCarouselWidgetCandidates = Model.ViewCarouselWidgetCandidates
                 .ToReadOnlyReactiveCollection(
-                    x => VMPool.Get(x)
+                    x => VMPool.Get(x),
+                    disposeElement: false
                 )
                 .AddTo(CompositeDisposable);
 
@@ -386,7 +390,7 @@ namespace AtUI.Pages.ViewModels
             if (Model.TriggerWidget?.DisplayType == WidgetType.CarouselWidget || Model.TriggerWidget?.DisplayType == WidgetType.WebView)
             {
                 TargetWidgetCandidates =
-                    _targetWidgetCandidates.Concat(_appendItem).ToReadOnlyReactiveCollection(_targetWidgetCandidates.ToCollectionChanged()).AddTo(CompositeDisposable);
+                    _targetWidgetCandidates.Concat(_appendItem).ToReadOnlyReactiveCollection(_targetWidgetCandidates.ToCollectionChanged(), disposeElement: false).AddTo(CompositeDisposable);
             }
 
             OnPropertyChanged($"{nameof(TargetWidgetCandidates)}");

@@ -23,7 +23,7 @@ namespace AtUI.Pages.ViewModels
             TmpWidgets = new ObservableCollection<AtWidget>();
 
             Widgets = Formula.Layout.Widgets
-                .ToReadOnlyReactiveCollection(x => VMPool.Get<AtWidget, AtWidgetViewModel>(x))
+                .ToReadOnlyReactiveCollection(x => VMPool.Get<AtWidget, AtWidgetViewModel>(x), disposeElement: false)
                 .AddTo(CompositeDisposable);
             SelectedWidget = new ReactiveProperty<AtWidgetViewModel>().AddTo(CompositeDisposable);
             SelectedWidget.Subscribe(x =>

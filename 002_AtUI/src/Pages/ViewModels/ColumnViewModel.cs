@@ -183,5 +183,6 @@ namespace AtUI.Pages.ViewModels
                 return $"{HeaderNamePDF?.Value} ({objectKey})";
             }
         }
+        protected override ColumnViewModel GetColumnVM(AtWidget.Column column) => VMPool.Get<AtWidget.Column, UserAttributeTableColumn>(column);
     }
 }

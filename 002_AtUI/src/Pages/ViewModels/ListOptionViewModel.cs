@@ -56,7 +56,7 @@ namespace AtUI.Pages.ViewModels
             }).AddTo(CompositeDisposable);
 
             SelectedFilter = new ReactiveProperty<NotesListFilterVM>();
-            FilterSettings = _model.Filters.ToFilteredReadOnlyObservableCollection(x => !(x.IsPriorityFilter)).ToReadOnlyReactiveCollection(filter => VMPool.Get<AtDataModel.Filter, NotesListFilterVM>(filter)).AddTo(CompositeDisposable);
+            FilterSettings = _model.Filters.ToFilteredReadOnlyObservableCollection(x => !(x.IsPriorityFilter)).ToReadOnlyReactiveCollection(filter => VMPool.Get<AtDataModel.Filter, NotesListFilterVM>(filter), disposeElement: false).AddTo(CompositeDisposable);
 
             AddFilter = new ReactiveCommand().AddTo(CompositeDisposable);
             AddFilter.Subscribe(() => _model.AddFilter());

@@ -24,7 +24,7 @@ namespace AtUI.Pages.ViewModels
 
         public TextOptionViewModel(T option) : base(option)
         {
-            DataSourceCandidates = DataSourceCandidates.Concat(_appendItem).ToReadOnlyReactiveCollection(DataSourceCandidates.ToCollectionChanged()).AddTo(CompositeDisposable);
+            DataSourceCandidates = DataSourceCandidates.Concat(_appendItem).ToReadOnlyReactiveCollection(DataSourceCandidates.ToCollectionChanged(), disposeElement: false).AddTo(CompositeDisposable);
 
             SelectedDataSource
                 .Subscribe(x => option.Widget.ByTriggerAction = (x == ComboBoxItem.ByTriggerAction))

@@ -113,7 +113,7 @@ namespace AtUI.Pages.ViewModels
             SelectedFilter = new ReactiveProperty<ViewSelectorFilterVM>();
 
             FilterSettings =
-                _model.Filters.ToAtReadOnlyReactiveCollection(filter => VMPool.Get<AtDataModel.Filter, ViewSelectorFilterVM>(filter))
+                _model.Filters.ToAtReadOnlyReactiveCollection(filter => VMPool.Get<AtDataModel.Filter, ViewSelectorFilterVM>(filter), disposeElement: false)
                       .AddTo(CompositeDisposable);
 
             AddFilter = new ReactiveCommand().AddTo(CompositeDisposable);

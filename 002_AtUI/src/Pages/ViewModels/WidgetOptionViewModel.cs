@@ -94,7 +94,7 @@ namespace AtUI.Pages.ViewModels
 
             DataSourceCandidates =
                 Formula.Metadata.DataSources.ToFilteredReadOnlyObservableCollection(x => model.Info.DataSourceTypes.Contains(x.Type)).
-                    ToReadOnlyReactiveCollection<AtDataSource, object>(x => VMPool.Get<AtDataSource, AtDataSourceViewModel>(x)).
+                    ToReadOnlyReactiveCollection<AtDataSource, object>(x => VMPool.Get<AtDataSource, AtDataSourceViewModel>(x), disposeElement: false).
                     AddTo(CompositeDisposable);
 
             AddToHasErrors(SelectedDataSource.ObserveHasErrors);
@@ -139,7 +139,7 @@ namespace AtUI.Pages.ViewModels
             SelectedFilter = new ReactiveProperty<TF>();
             ColumnSettings =
                 model.Columns.
-                    ToAtReadOnlyReactiveCollection(modelToVM).
+                    ToAtReadOnlyReactiveCollection(modelToVM, disposeElement: false).
                     AddTo(CompositeDisposable);
 
             Add =
@@ -169,7 +169,7 @@ namespace AtUI.Pages.ViewModels
 
             FilterSettings =
                 model.Filters.
-                    ToAtReadOnlyReactiveCollection(filter => VMPool.Get<AtDataModel.Filter, TF>(filter)).
+                    ToAtReadOnlyReactiveCollection(filter => VMPool.Get<AtDataModel.Filter, TF>(filter), disposeElement: false).
                     AddTo(CompositeDisposable);
 
             GeneralFilterSettings =
