@@ -104,12 +104,23 @@ namespace AtFormula
                 }
                 Option?.Dispose();
                 Appearance?.Dispose();
+                if (!AtFormula.Instance.LoadingFormula)
+                {
+                    // 前の種類のフィルタを破棄する（ファイルから読むフィルタは残す）
+                    foreach (var filter in ReferDataModel().Filters.ToList())
+                    {
+                        ReferDataModel().Filters.Remove(filter);
+                        filter.Dispose();
+                    }
+                }
                 var found = value.HasValue && _optionTypes.ContainsKey(value.Value);
                 var info = found ? _optionTypes[value.Value].Info : null;
                 Type = info?.Type;
                 ReferDataModel().Type = info?.DataModelType;
-                Option = found ? (IWidgetOption)Activator.CreateInstance(_optionTypes[value.Value].Option, this) : null;
-                Appearance = Option?.Info.CreateDefaultAppearance();
+                var option = found ? (IWidgetOption)Activator.CreateInstance(_optionTypes[value.Value].Option, this) : null;
+                // 外観はオプションの通知より先に置く（ビューモデルはオプションの変更で外観を読む）
+                Appearance = option?.Info.CreateDefaultAppearance();
+                Option = option;
                 AtFormula.Publish(new Interactions.TypeChanged(this));
             }
         }
@@ -173,6 +184,27 @@ namespace AtFormula
             ReferDataModel()?.Dispose();
             LeaveLayer();
             AtFormula.Instance.Layout.Widgets.Remove(this);
+            LeaveLinks();
+        }
+
+        /// <summary>
+        /// このウィジェットを名指す連携から外れる（削除されたレイヤーがウィジェットを外すように）。
+        /// </summary>
+        private void LeaveLinks()
+        {
+            foreach (var widget in AtFormula.Instance.Layout.Widgets)
+            {
+                if (widget.TableContents?.TargetWidget == this) widget.TableContents.TargetWidget = null;
+                if (widget.ViewSelectorContents?.TargetWidget == this) widget.ViewSelectorContents.TargetWidget = null;
+                if (widget.ListContents?.TargetWidget == this) widget.ListContents.TargetWidget = null;
+            }
+            foreach (var triggerAction in AtFormula.Instance.Relation.TriggerActions)
+            {
+                if (triggerAction.TriggerWidget == this) triggerAction.TriggerWidget = null;
+                if (triggerAction.TargetWidget == this) triggerAction.TargetWidget = null;
+                if (triggerAction.ViewCarouselWidget == this) triggerAction.ViewCarouselWidget = null;
+                if (triggerAction.Model3dWidget == this) triggerAction.Model3dWidget = null;
+            }
         }
 
         /// <summary>

@@ -83,7 +83,20 @@ namespace AtFormula
         /// <summary>
         /// ターゲットのウィジェット
         /// </summary>
-        public object TargetWidget { get => _targetWidget; set { if (SetProperty(ref _targetWidget, value)) Update(); } }
+        public object TargetWidget
+        {
+            get => _targetWidget;
+            set
+            {
+                if (SetProperty(ref _targetWidget, value))
+                {
+                    // 前のターゲットの列は選べない
+                    FilterColumns = null;
+                    SingleColumn = null;
+                    Update();
+                }
+            }
+        }
 
         private AtWidget Target => TargetWidget as AtWidget;
 
@@ -202,19 +215,24 @@ namespace AtFormula
                 item.Dispose();
             }
             var connection = FindConnection(TriggerWidget, Target);
-            var serviceEvent = Service == null ? null : EventsOf(TriggerWidget).FirstOrDefault();
-            var triggerEvent = connection?.Event ?? serviceEvent;
+            var toService = connection == null && Service != null && TriggerWidget != null;
+            var triggerEvent = connection?.Event ?? (toService ? EventsOf(TriggerWidget).FirstOrDefault() : null);
             if (triggerEvent != null)
             {
                 triggerEvent.SetTrigger(this, TriggerWidget);
                 triggerEvent.SetInput(this, TriggerWidget);
                 Inputs.Last().ObjectKey = PropertyKey ?? Inputs.Last().ObjectKey;
             }
+            else if (toService)
+            {
+                // イベントを持たないトリガー（Webビュー）
+                _ = new Trigger(this) { WidgetId = TriggerWidget.Id };
+            }
             if (connection != null)
             {
                 connection.Action.SetListener(this, Target);
             }
-            else if (serviceEvent != null)
+            else if (toService)
             {
                 _ = new Listener(this) { Method = Service.Name, Arguments = new Dictionary<string, object>() };
             }

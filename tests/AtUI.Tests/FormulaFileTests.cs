@@ -67,6 +67,10 @@ namespace AtUI.Tests
             var selector = Formula.Layout.AddWidget();
             selector.DisplayType = WidgetType.ViewSelectorWidget;
             selector.ViewSelectorContents.ShowViewOwnerName = false;
+            var view = Formula.Layout.AddWidget();
+            view.DisplayType = WidgetType.Model3d;
+            selector.ViewSelectorContents.TargetWidget = view;
+            Formula.Layout.DeleteWidget(view); // 削除されたウィジェットは3Dビューから外れる
             var path = TempFile();
             Formula.Save(path);
 
@@ -77,6 +81,7 @@ namespace AtUI.Tests
             }
 
             Assert.False(Formula.Layout.Widgets.Single().ViewSelectorContents.ShowViewOwnerName);
+            Assert.Null(Formula.Layout.Widgets.Single().ViewSelectorContents.TargetWidget);
             Assert.DoesNotContain(seen.OfType<PropertyChanged>(), x => x.PropertyName == nameof(AtWidget.ViewSelectorContents_.ShowViewOwnerName));
             Assert.IsType<Loaded>(seen.Last());
             Assert.False(Formula.LoadingFormula);

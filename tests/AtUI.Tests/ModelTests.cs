@@ -25,6 +25,7 @@ namespace AtUI.Tests
             Assert.Equal(ActualWidgetType.Table, widget.Type);
             Assert.Equal(DataType.ArrayOfComponentProperty, widget.ReferDataModel().Type);
             Assert.NotNull(widget.TableContents);
+            bom.AddFilter();
 
             widget.DisplayType = WidgetType.ViewImage;
 
@@ -32,6 +33,13 @@ namespace AtUI.Tests
             Assert.Equal(ActualWidgetType.Image, widget.Type);
             Assert.Equal(DataType.ViewImage, widget.ReferDataModel().Type);
             Assert.Null(widget.TableContents);
+            Assert.Empty(widget.ReferDataModel().Filters); // 前の種類のフィルタは破棄される
+
+            AtAppearance appearanceWhenOptionAnnounced = null;
+            widget.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(AtWidget.Option)) appearanceWhenOptionAnnounced = widget.Appearance; };
+            widget.DisplayType = WidgetType.Model3d;
+            Assert.NotNull(widget.Appearance);
+            Assert.Same(widget.Appearance, appearanceWhenOptionAnnounced); // ビューモデルはオプションの通知で外観を読む
 
             widget.DisplayType = WidgetType.Chart;
             Assert.Null(widget.Option);

@@ -49,6 +49,12 @@ namespace AtUI.Tests
                 vm.AddReverseTriggerActionCommand.Execute(null);
                 var reverse = Formula.Relation.TriggerActions.Last();
                 Assert.Equal((model3d, (object)bom), (reverse.TriggerWidget, reverse.TargetWidget));
+
+                Formula.Layout.DeleteWidget(model3d); // 削除されたウィジェットは連携から外れる
+                Assert.Null(handler.TargetWidget);
+                Assert.Empty(handler.Listeners);
+                Assert.Null(reverse.TriggerWidget);
+                Assert.Empty(reverse.Triggers);
             }
         }
 
@@ -58,6 +64,7 @@ namespace AtUI.Tests
             var model3d = NewWidget(WidgetType.Model3d, "View");
             var bom = NewWidget(WidgetType.BoMTableWidget, "Bom");
             ((ITableWidgetOption)bom.Option).AddColumn();
+            var other = NewWidget(WidgetType.BoMTableWidget, "Other");
             using (var page = new AtTriggerActionPageViewModel())
             {
                 var vm = NewTriggerAction(page);
@@ -71,6 +78,10 @@ namespace AtUI.Tests
                 Assert.Equal(new[] { bom.TableContents.Columns[0] }, vm.Model.FilterColumns);
                 vm.SingleColumn.Value = vm.FilterColumnViewModels[0];
                 Assert.False(vm.SingleColumn.HasErrors);
+
+                vm.TargetWidget.Value = VMPool.Get(other); // 前のターゲットの列は外れる
+                Assert.Null(vm.Model.FilterColumns);
+                Assert.Null(vm.Model.SingleColumn);
             }
         }
 
@@ -119,6 +130,8 @@ namespace AtUI.Tests
                 Assert.Equal(ServiceNameType.OpenURL, web.ActionServices.Single());
                 web.TargetWidget.Value = AtTriggerActionViewModel.ComboBoxItem.Document;
                 Assert.Equal("openURL", web.Model.Service.Name);
+                Assert.Equal(webView.Id, web.Model.Triggers.Single().WidgetId); // Webビューにイベントはない
+                Assert.Equal("openURL", web.Model.Listeners.Single().Method);
             }
         }
 
