@@ -3,6 +3,8 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Threading;
 
 namespace AtUIHost
 {
@@ -26,6 +28,8 @@ namespace AtUIHost
         public void OnClosed()
         {
             Console.WriteLine("host: the editor was closed");
+            // ホストのスレッド（ディスパッチャー）で呼ばれる：ホストも終える
+            Dispatcher.CurrentDispatcher.BeginInvokeShutdown(DispatcherPriority.Normal);
         }
     }
 
@@ -40,16 +44,25 @@ namespace AtUIHost
             Type app = atUI.GetType("AtUI.App", true);
             Type widgetViewModel = atUI.GetType("AtUI.Pages.ViewModels.AtWidgetViewModel", true);
 
+            // エディターはこのスレッドのディスパッチャーでホストを呼ぶ（LoadPdf、SavePdf、OnClosed）ので、
+            // 対話は別のスレッドで行い、このスレッドはディスパッチャーを回す
             app.GetMethod("ShowMainWindow").Invoke(null, new object[] { new PluginFuncs() });
-            Console.WriteLine("Editor opened. On the Widgets page, press a widget's Pick button, then press Enter here to pass the field name \"Field1\".");
-            Console.ReadLine();
+            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            var dialogue = new Thread(() =>
+            {
+                Console.WriteLine("Editor opened. On the Widgets page, add a widget (a new formula has none) and press its Pick button, then press Enter here to pass the field name \"Field1\".");
+                Console.ReadLine();
 
-            bool picked = (bool)widgetViewModel.GetMethod("SetFieldName").Invoke(null, new object[] { "Field1" });
-            Console.WriteLine(picked ? "Field1 was set as the widget's name." : "No widget was waiting for a field name.");
+                bool picked = (bool)widgetViewModel.GetMethod("SetFieldName").Invoke(null, new object[] { "Field1" });
+                Console.WriteLine(picked ? "Field1 was set as the widget's name." : "No widget was waiting for a field name.");
 
-            Console.WriteLine("Press Enter to close the editor.");
-            Console.ReadLine();
-            app.GetMethod("CloseMainWindow").Invoke(null, null);
+                Console.WriteLine("Press Enter to close the editor.");
+                Console.ReadLine();
+                app.GetMethod("CloseMainWindow").Invoke(null, null);
+                dispatcher.InvokeShutdown();
+            }) { IsBackground = true };
+            dialogue.Start();
+            Dispatcher.Run();
         }
     }
 }
