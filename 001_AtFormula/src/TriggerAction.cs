@@ -53,7 +53,12 @@ namespace AtFormula
 
         public TriggerAction()
         {
-            _subscription = AtFormula.Interaction.OfType<Interactions.TypeChanged>().Subscribe(_ => UpdateCandidates());
+            _subscription = AtFormula.Interaction.OfType<Interactions.TypeChanged>().Subscribe(x =>
+            {
+                // 種類の変わったウィジェットは、削除されたものと同じくターゲットから外れる
+                if (x.Item == TargetWidget) TargetWidget = null;
+                UpdateCandidates();
+            });
             Widgets.CollectionChanged += OnWidgetsChanged;
             UpdateCandidates();
         }

@@ -82,6 +82,21 @@ namespace AtUI.Tests
                 vm.TargetWidget.Value = VMPool.Get(other); // 前のターゲットの列は外れる
                 Assert.Null(vm.Model.FilterColumns);
                 Assert.Null(vm.Model.SingleColumn);
+
+                ((ITableWidgetOption)other.Option).AddColumn();
+                vm.FilterColumnViewModels[0].IsSelected = true;
+                other.DisplayType = WidgetType.CSVTableWidget; // 種類の変わったターゲットからは外れる
+                Assert.Null(vm.Model.TargetWidget);
+                Assert.Null(vm.Model.FilterColumns);
+                Assert.Empty(vm.Model.Listeners);
+                Assert.Empty(vm.FilterColumnViewModels);
+
+                vm.TargetWidget.Value = VMPool.Get(bom);
+                vm.FilterColumnViewModels[0].IsSelected = true;
+                Formula.Layout.DeleteWidget(bom); // 削除されたターゲットからも外れる
+                Assert.Null(vm.Model.FilterColumns);
+                Assert.Empty(vm.Model.Listeners);
+                Assert.True(vm.TargetWidget.HasErrors);
             }
         }
 

@@ -240,7 +240,7 @@ namespace AtUI.Pages.ViewModels
                 {
                     UpdateFilterColumnViewModels();
 
-                    _ = Model.AllColumns.CollectionChangedAsObservable()
+                    _ = Model.AllColumns?.CollectionChangedAsObservable()
                         .Subscribe(x =>
                         {
                             UpdateFilterColumnViewModels();
