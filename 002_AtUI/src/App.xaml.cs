@@ -72,7 +72,7 @@ namespace AtUI
         }
         static Sys.Reflection.Assembly AppDomain_AssemblyResolve(object sender, Sys.ResolveEventArgs args)
         {
-            var appBase = MainAppDomain.BaseDirectory + "\\";
+            var appBase = Sys.AppDomain.CurrentDomain.BaseDirectory + "\\";
             var asmName = new Sys.Reflection.AssemblyName(args.Name);
             if (asmName.Name == "AtUI")
             {

@@ -64,7 +64,7 @@ namespace AtUI.Tests
         [Fact]
         public void Table_FiltersAddDeleteAndSwitchBetweenSystemAndUserKeysKeepingEachChoice()
         {
-            var vm = OptionViewModel<BoMTableOptionViewModel>(WidgetType.BoMTableWidget);
+            var vm = OptionViewModel<BoMTableOptionViewModel>(WidgetType.BoMTableWidget, "enf");
             vm.AddFilter.Execute();
             var filter = vm.FilterSettings.Single();
             var partNumber = BoMTableOptionViewModel.PropertyKeyToDispNameMap[BoMPropertyKey.PartNumber];
@@ -88,6 +88,8 @@ namespace AtUI.Tests
             vm.SelectedFilter.Value = filter;
             vm.DeleteFilter.Execute();
             Assert.Empty(vm.FilterSettings);
+            Assert.True(vm.ColumnSettings.Single().HasErrors.Value); // 見出しがない
+            Assert.True(vm.HasErrors.Value); // 列のエラーはフィルタの変化で消えない
         }
 
         [Fact]
@@ -127,6 +129,10 @@ namespace AtUI.Tests
             Formula.Layout.DeleteWidget(sameSource);
             Assert.Empty(vm.Candidate3dViews);
             Assert.True(vm.Selected3dView.HasErrors);
+            vm.AddFilter.Execute();
+            vm.SelectedFilter.Value = vm.FilterSettings.Single();
+            vm.DeleteFilter.Execute();
+            Assert.True(vm.HasErrors.Value); // 3Dビューのエラーはフィルタの変化で消えない
         }
 
         [Fact]
@@ -134,12 +140,14 @@ namespace AtUI.Tests
         {
             var vm = OptionViewModel<ViewSelectorOptionViewModel>(WidgetType.ViewSelectorWidget, "enf");
             Assert.True(vm.Selected3dView.HasErrors);
+            vm.AddFilter.Execute(); // キーのないフィルタ行
 
             var view = OptionViewModel<Model3dOptionViewModel>(WidgetType.Model3d, "enf").Model.Widget;
 
             Assert.Equal(new[] { view }, vm.Candidate3dViews);
             Assert.Same(view, vm.Selected3dView.Value);
             Assert.Same(view, vm.Model.Widget.ViewSelectorContents.TargetWidget);
+            Assert.True(vm.HasErrors.Value); // フィルタ行のエラーは3Dビューが決まっても残る
         }
 
         [Fact]
@@ -182,6 +190,12 @@ namespace AtUI.Tests
             attribute.UserPropertyKey.Value = "Maker";
             Assert.Equal("Maker", option.PropertyKeyAsUserProperty);
             Assert.False(attribute.HasErrors.Value);
+
+            var saved = Formula.Layout.AddWidget(); // ユーザー属性でキーのないまま読み込まれたもの
+            saved.DisplayType = WidgetType.ModelAttributeText;
+            ((ModelAttributeTextOption)saved.Option).PropertyType = PropertyType.User;
+            var savedVM = (ModelAttributeTextOptionViewModel)VMPool.Get<IWidgetOption, IWidgetOptionViewModel>(saved.Option);
+            Assert.True(savedVM.UserPropertyKey.HasErrors);
         }
 
         [Fact]

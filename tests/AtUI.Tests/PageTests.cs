@@ -190,6 +190,25 @@ namespace AtUI.Tests
             Assert.Contains(widget.SelectableWidgetTypes, x => x.Value == WidgetType.CvGauge);
             Assert.DoesNotContain(widget.SelectableWidgetTypes, x => x.Value == WidgetType.CvBar);
             Assert.Equal(widget.SelectableWidgetTypes.Count, widget.SelectableWidgetTypes.Distinct().Count());
+
+            widget.Model.DisplayType = null; // 種類のないウィジェット
+            widget.DropDownOpen.Execute();
+            Assert.Contains(widget.SelectableWidgetTypes, x => x.Value == WidgetType.CvGauge);
+        }
+
+        [Fact]
+        public void Widgets_PickModeBelongsToOneWidgetAtATime()
+        {
+            var a = VMPool.Get(Formula.Layout.AddWidget());
+            a.CanSetWidgetNameByPick.Value = true;
+            var b = VMPool.Get(Formula.Layout.AddWidget());
+            Assert.Same(a, AtWidgetViewModel.InstanceToSetFieldName.Value);
+
+            b.CanSetWidgetNameByPick.Value = true;
+            Assert.Same(b, AtWidgetViewModel.InstanceToSetFieldName.Value);
+            Assert.False(a.CanSetWidgetNameByPick.Value);
+            b.CanSetWidgetNameByPick.Value = false;
+            Assert.Null(AtWidgetViewModel.InstanceToSetFieldName.Value);
         }
 
         [Fact]

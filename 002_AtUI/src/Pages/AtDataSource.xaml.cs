@@ -33,6 +33,7 @@ namespace AtUI.Pages
         private void SelectDataSourceTypeComboBox_Loaded(object sender, EventArgs e)
         {
             var comboBox = (ComboBox) sender;
+            comboBox.DropDownOpened -= SelectDataSourceTypeComboBox_DropDownOpened;
             comboBox.DropDownOpened += SelectDataSourceTypeComboBox_DropDownOpened;
         }
 

@@ -121,7 +121,7 @@ namespace AtUI.Pages.ViewModels
             try
             {
                 var formTuple = CreateCreateLayerOrGroupForm();
-                var form = formTuple.Item1;
+                using var form = formTuple.Item1;
                 var createLayerRadioButton = formTuple.Item2;
                 if (form == null || createLayerRadioButton == null) return;
 
@@ -225,7 +225,7 @@ namespace AtUI.Pages.ViewModels
 
             try
             {
-                var form = CreateConfirmForceDeleteLayerForm(layer.Type);
+                using var form = CreateConfirmForceDeleteLayerForm(layer.Type);
                 if (form == null) return false;
                 return form.ShowDialog() == DialogResult.Yes;
             }

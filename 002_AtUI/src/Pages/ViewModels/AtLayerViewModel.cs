@@ -149,7 +149,11 @@ namespace AtUI.Pages.ViewModels
                 Tooltip.Value = GetTooltip(Model);
             }).AddTo(CompositeDisposable);
             InitializeLayerGroups(layersChanged);
-            layersChanged.ToCollectionChanged().Subscribe(x=>UpdateLayerGroups(x.Value, x.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add)).AddTo(CompositeDisposable);
+            layersChanged.CollectionChangedAsObservable().Where(x => x.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Move).Subscribe(x =>
+            {
+                foreach (AtLayer group in x.OldItems ?? new AtLayer[0]) UpdateLayerGroups(group, false);
+                foreach (AtLayer group in x.NewItems ?? new AtLayer[0]) UpdateLayerGroups(group, true);
+            }).AddTo(CompositeDisposable);
             layersChanged
                 .ObserveElementPropertyChanged()
                 .Where(x => AtLayer.IsLayerGroup(x.Sender) && x.EventArgs.PropertyName == nameof(Name))

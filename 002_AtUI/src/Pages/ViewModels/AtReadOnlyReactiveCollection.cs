@@ -161,7 +161,10 @@ namespace AtUI.Pages.ViewModels
         public static ReactiveProperty<bool> HasErrors<T>(this AtReadOnlyReactiveCollection<T> self)
             where T : AtUIViewModel
         {
-            return self.ToReadOnlyReactiveCollection().HasErrors();
+            var collection = self.ToReadOnlyReactiveCollection(disposeElement: false);
+            var hasErrors = collection.HasErrors();
+            hasErrors.Subscribe(_ => { }, collection.Dispose); // 返したプロパティの破棄で中間のコレクションも破棄する
+            return hasErrors;
         }        
         /// <summary>
         /// Validation for ReactiveProperty.

@@ -5,6 +5,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Concurrency;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using AtFormula;
 using FirstFloor.ModernUI.Presentation;
@@ -17,6 +18,8 @@ namespace AtUI.Pages.ViewModels
     {
         private TriggerAction _model;
         private ReadOnlyReactiveCollection<object> _targetWidgetCandidates;
+        private readonly SerialDisposable _allColumnsSubscription = new SerialDisposable();
+        private readonly SerialDisposable _appendedTargetWidgetCandidates = new SerialDisposable();
 
         public RelayCommand AddReverseTriggerActionCommand { get; private set; }
 
@@ -205,6 +208,7 @@ namespace AtUI.Pages.ViewModels
                     SelectActions();
                 })
                 .AddTo(CompositeDisposable);
+            _appendedTargetWidgetCandidates.AddTo(CompositeDisposable);
 
             IsActionInputVisible = TargetWidget
                 .Select(x => x == ComboBoxItem.Document)
@@ -240,15 +244,15 @@ namespace AtUI.Pages.ViewModels
                 {
                     UpdateFilterColumnViewModels();
 
-                    _ = Model.AllColumns?.CollectionChangedAsObservable()
+                    _allColumnsSubscription.Disposable = Model.AllColumns?.CollectionChangedAsObservable()
                         .Subscribe(x =>
                         {
                             UpdateFilterColumnViewModels();
                             UpdateTriggerActionFilterColumns();
-                        })
-                        .AddTo(CompositeDisposable);
+                        });
                 })
                 .AddTo(CompositeDisposable);
+            _allColumnsSubscription.AddTo(CompositeDisposable);
 
             //フィルタで選択された列候補から、UIで選択している列を探す
             SingleColumn = triggerAction
@@ -387,10 +391,11 @@ namespace AtUI.Pages.ViewModels
         private void AppendItemToTargetWidgetCandidates()
         {
             TargetWidgetCandidates = _targetWidgetCandidates;
+            _appendedTargetWidgetCandidates.Disposable = null;
             if (Model.TriggerWidget?.DisplayType == WidgetType.CarouselWidget || Model.TriggerWidget?.DisplayType == WidgetType.WebView)
             {
-                TargetWidgetCandidates =
-                    _targetWidgetCandidates.Concat(_appendItem).ToReadOnlyReactiveCollection(_targetWidgetCandidates.ToCollectionChanged(), disposeElement: false).AddTo(CompositeDisposable);
+                _appendedTargetWidgetCandidates.Disposable = TargetWidgetCandidates =
+                    _targetWidgetCandidates.Concat(_appendItem).ToReadOnlyReactiveCollection(_targetWidgetCandidates.ToCollectionChanged(), disposeElement: false);
             }
 
             OnPropertyChanged($"{nameof(TargetWidgetCandidates)}");

@@ -89,7 +89,7 @@ namespace AtUI.Pages.ViewModels
             CanSetWidgetNameByPick
                 .Subscribe(x =>
                 {
-                    InstanceToSetFieldName.Value = x ? this : null;
+                    InstanceToSetFieldName.Value = x ? this : InstanceToSetFieldName.Value == this ? null : InstanceToSetFieldName.Value;
                 })
                 .AddTo(CompositeDisposable);
             InstanceToSetFieldName
@@ -107,7 +107,7 @@ namespace AtUI.Pages.ViewModels
             DropDownOpen
                 .Subscribe(() =>
                 {
-                    WidgetType selectedWidgetType = SelectedWidgetType.Value.Value;
+                    WidgetType? selectedWidgetType = SelectedWidgetType.Value?.Value;
                     foreach (var v in widgetTypes)
                     {
                         if (selectedWidgetType != v.Value)

@@ -104,7 +104,7 @@ namespace AtUI.Pages.ViewModels
 
             var cs = cvm._model.TableContents.Columns;
 
-            var total = cs.Select(x => ToNumber(x.Size)).Sum();
+            var total = Math.Round(cs.Select(x => ToNumber(x.Size)).Sum(), 9); // 小数の和の誤差を除く
 
             if (cs.Any(x => x.Size == "*"))
             {

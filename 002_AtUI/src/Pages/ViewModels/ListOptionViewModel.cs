@@ -67,7 +67,7 @@ namespace AtUI.Pages.ViewModels
             SelectableFilterTypes = new ReactiveCollection<AtEnumViewModel<FilterListType>>().AddTo(CompositeDisposable);
             SelectableFilterTypes.AddRangeOnScheduler(selectableFilterTypes);
 
-            AddToHasErrors(FilterSettings.HasErrors().Merge(Selected3dView.ObserveHasErrors).CombineLatest(SelectedDataSource.ObserveHasErrors, (x,y)=>x||y));
+            AddToHasErrors(FilterSettings.HasErrors().CombineLatest(Selected3dView.ObserveHasErrors, SelectedDataSource.ObserveHasErrors, (x,y,z)=>x||y||z));
         }
 
         private void Update3dViewCandidates(AtWidget selector, ObservableCollection<AtWidget> widgets)

@@ -53,7 +53,7 @@ namespace AtUI.Pages.ViewModels {
 				.SetValidateAttributeEx(() => ContainOther, this)
 				.AddTo(CompositeDisposable);
 			ContainTable = filterOption.ToReactivePropertyAsSynchronized(x => x.ContainTable)
-				.SetValidateAttributeEx(() => ContainOther, this)
+				.SetValidateAttributeEx(() => ContainTable, this)
 				.AddTo(CompositeDisposable);
 
 			AddToHasErrors(ContainNote.ObserveHasErrors);

@@ -145,6 +145,9 @@ namespace AtUI.Pages.ViewModels
                 x => (x == PropertyType.None) ? PropertyType.System : x,
                 x => x)
                 .AddTo(CompositeDisposable);
+            SelectedPropertyType
+                .Subscribe(_ => UserPropertyKey.ForceValidate())
+                .AddTo(CompositeDisposable);
 
             AddToHasErrors(new List<IObservable<bool>>
             {

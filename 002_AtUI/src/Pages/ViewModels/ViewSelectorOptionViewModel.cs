@@ -131,8 +131,8 @@ namespace AtUI.Pages.ViewModels
             SelectableFilterTypes.AddRangeOnScheduler(fltrs);
 
             AddToHasErrors(
-                FilterSettings.HasErrors().Merge(Selected3dView.ObserveHasErrors)
-                              .CombineLatest(SelectedDataSource.ObserveHasErrors, (x, y) => x || y));
+                FilterSettings.HasErrors()
+                              .CombineLatest(Selected3dView.ObserveHasErrors, SelectedDataSource.ObserveHasErrors, (x, y, z) => x || y || z));
         }
 
         void Update3dViewCandidates(AtWidget selector, ObservableCollection<AtWidget> widgets)

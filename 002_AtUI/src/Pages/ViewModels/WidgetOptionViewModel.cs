@@ -207,8 +207,7 @@ namespace AtUI.Pages.ViewModels
 
             AddToHasErrors(AtReactive.
                                 HasErrors(ColumnSettings).
-                                    Merge(AtReactive.HasErrors(FilterSettings)).
-                                        CombineLatest(SelectedDataSource.ObserveHasErrors, (x, y) => x || y));
+                                    CombineLatest(AtReactive.HasErrors(FilterSettings), SelectedDataSource.ObserveHasErrors, (x, y, z) => x || y || z));
 
             if ((Model as T).Columns.Count == 0)
             {
