@@ -75,44 +75,50 @@ namespace AtFormula
         {
             var json = JObject.Parse(File.ReadAllText(path));
             LoadingFormula = true;
-            foreach (var handler in Relation.Handlers.ToList()) handler.Dispose();
-            foreach (var widget in Layout.Widgets.ToList()) Layout.DeleteWidget(widget);
-            foreach (var layer in Layout.Layers.ToList()) layer.Delete(true);
-            foreach (var dataSource in Metadata.DataSources.ToList()) Metadata.DeleteDataSource(dataSource);
+            try
+            {
+                foreach (var handler in Relation.Handlers.ToList()) handler.Dispose();
+                foreach (var widget in Layout.Widgets.ToList()) Layout.DeleteWidget(widget);
+                foreach (var layer in Layout.Layers.ToList()) layer.Delete(true);
+                foreach (var dataSource in Metadata.DataSources.ToList()) Metadata.DeleteDataSource(dataSource);
 
-            foreach (JObject item in json["dataSources"])
-            {
-                Apply(item, Metadata.AddDataSource());
-            }
-            var layers = json["layers"].Select(x => new AtLayer((string)x["Id"], (string)x["Name"], x["Type"].ToObject<LayerType>(_serializer))).ToList();
-            layers.ForEach(Layout.Layers.Add);
-            for (var i = 0; i < layers.Count; i++)
-            {
-                Apply(json["layers"][i], layers[i]); // グループは全レイヤーを作ってから設定する
-            }
+                foreach (JObject item in json["dataSources"])
+                {
+                    Apply(item, Metadata.AddDataSource());
+                }
+                var layers = json["layers"].Select(x => new AtLayer((string)x["Id"], (string)x["Name"], x["Type"].ToObject<LayerType>(_serializer))).ToList();
+                layers.ForEach(Layout.Layers.Add);
+                for (var i = 0; i < layers.Count; i++)
+                {
+                    Apply(json["layers"][i], layers[i]); // グループは全レイヤーを作ってから設定する
+                }
 
-            var widgets = json["widgets"].Select(LoadWidget).ToList();
-            foreach (var (widget, item) in widgets.Zip(json["widgets"], (w, i) => (w, i)))
-            {
-                var target = FindWidget((string)item["targetWidget"]);
-                Apply(item["tableContents"], widget.TableContents, x => x.TargetWidget = target);
-                Apply(item["viewSelectorContents"], widget.ViewSelectorContents, x => x.TargetWidget = target);
-                Apply(item["listContents"], widget.ListContents, x => x.TargetWidget = target);
-            }
+                var widgets = json["widgets"].Select(LoadWidget).ToList();
+                foreach (var (widget, item) in widgets.Zip(json["widgets"], (w, i) => (w, i)))
+                {
+                    var target = FindWidget((string)item["targetWidget"]);
+                    Apply(item["tableContents"], widget.TableContents, x => x.TargetWidget = target);
+                    Apply(item["viewSelectorContents"], widget.ViewSelectorContents, x => x.TargetWidget = target);
+                    Apply(item["listContents"], widget.ListContents, x => x.TargetWidget = target);
+                }
 
-            foreach (var item in json["triggerActions"])
-            {
-                var triggerAction = Relation.AddTriggerAction();
-                triggerAction.TriggerWidget = FindWidget((string)item["triggerWidget"]);
-                triggerAction.TargetWidget = FindWidget((string)item["targetWidget"]);
-                triggerAction.Service = item["service"].Type == JTokenType.Null ? null : TriggerAction.GetService((string)item["service"]);
-                triggerAction.ViewCarouselWidget = FindWidget((string)item["viewCarouselWidget"]);
-                triggerAction.Model3dWidget = FindWidget((string)item["model3dWidget"]);
-                Apply(item["properties"], triggerAction);
-                triggerAction.FilterColumns = item["filterColumns"].Type == JTokenType.Null ? null : item["filterColumns"].Select(x => triggerAction.AllColumns[(int)x]).ToList();
-                triggerAction.SingleColumn = item["singleColumn"].Type == JTokenType.Null ? null : triggerAction.AllColumns[(int)item["singleColumn"]];
+                foreach (var item in json["triggerActions"])
+                {
+                    var triggerAction = Relation.AddTriggerAction();
+                    triggerAction.TriggerWidget = FindWidget((string)item["triggerWidget"]);
+                    triggerAction.TargetWidget = FindWidget((string)item["targetWidget"]);
+                    triggerAction.Service = item["service"].Type == JTokenType.Null ? null : TriggerAction.GetService((string)item["service"]);
+                    triggerAction.ViewCarouselWidget = FindWidget((string)item["viewCarouselWidget"]);
+                    triggerAction.Model3dWidget = FindWidget((string)item["model3dWidget"]);
+                    Apply(item["properties"], triggerAction);
+                    triggerAction.FilterColumns = item["filterColumns"].Type == JTokenType.Null ? null : item["filterColumns"].Select(x => triggerAction.AllColumns[(int)x]).ToList();
+                    triggerAction.SingleColumn = item["singleColumn"].Type == JTokenType.Null ? null : triggerAction.AllColumns[(int)item["singleColumn"]];
+                }
             }
-            LoadingFormula = false;
+            finally
+            {
+                LoadingFormula = false;
+            }
             Publish(new Interactions.Loaded());
         }
 
