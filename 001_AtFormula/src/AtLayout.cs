@@ -39,15 +39,15 @@ namespace AtFormula
         /// </summary>
         public int MoveWidget(AtWidget widget, bool up)
         {
-            var to = Widgets.IndexOf(widget);
-            var from = to + (up ? -1 : 1);
-            if (from < 0) from = 0;
-            if (from > Widgets.Count - 1) from = Widgets.Count - 1;
-            if (to != from)
+            var from = Widgets.IndexOf(widget);
+            var to = from + (up ? -1 : 1);
+            if (to < 0) to = 0;
+            if (to > Widgets.Count - 1) to = Widgets.Count - 1;
+            if (from != to)
             {
-                Widgets.Move(to, from);
+                Widgets.Move(from, to);
             }
-            return from;
+            return to;
         }
 
         public bool IsUniquePlaceholderName(string name)

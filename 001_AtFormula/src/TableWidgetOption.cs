@@ -46,23 +46,23 @@ namespace AtFormula
             var columns = TableContents.Columns;
 
             // カラムの位置を取得
-            var to = columns.IndexOf(column);
+            var from = columns.IndexOf(column);
 
             // 移動先を算出
-            var from = to + (up ? -1 : 1);
+            var to = from + (up ? -1 : 1);
 
             // 移動先が上下限に達している場合は、無移動にする
-            if (from < 0) from = 0;
-            if (from > columns.Count - 1) from = columns.Count - 1;
+            if (to < 0) to = 0;
+            if (to > columns.Count - 1) to = columns.Count - 1;
 
             // カラムを移動
-            if (to != from)
+            if (from != to)
             {
-                columns.Move(to, from);
+                columns.Move(from, to);
             }
 
             // 最新の移動先（カラムの位置）を戻す
-            return from;
+            return to;
         }
 
         //

@@ -20,7 +20,7 @@ namespace AtFormula.Metadata
             { DataType.MultiLineText, typeof(_MultiLineTextClass) },
             { DataType.PersistId, typeof(_PersistIdClass) },
             { DataType.Object, typeof(_ObjectClass) },
-            { DataType.PMIObject, typeof(_PMIeObjectClass) },
+            { DataType.PMIObject, typeof(_PMIObjectClass) },
             { DataType.ModelViewObject, typeof(_ModelViewObjectClass) },
             { DataType.PrimitiveValueObject, typeof(_PrimitiveValueObjectClass) },
             { DataType.ObjectOfUserAttrs, typeof(_ObjectOfUserAttrsClass) },
@@ -64,7 +64,7 @@ namespace AtFormula.Metadata
         {
         }
 
-        private class _PMIeObjectClass : _ObjectClass
+        private class _PMIObjectClass : _ObjectClass
         {
         }
 

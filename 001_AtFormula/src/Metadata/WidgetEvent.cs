@@ -9,7 +9,7 @@ namespace AtFormula.Metadata
 
         public void SetTrigger(AtHandler handler, AtWidget widget)
         {
-            var _ = new AtHandler.Trigger(handler)
+            _ = new AtHandler.Trigger(handler)
             {
                 WidgetId = widget?.Id,
                 Event = this.Name,
@@ -18,7 +18,7 @@ namespace AtFormula.Metadata
 
         public void SetInput(AtHandler handler, AtWidget widget)
         {
-            var _ = new AtHandler.Input(handler)
+            _ = new AtHandler.Input(handler)
             {
                 WidgetId = widget?.Id,
                 Property = this.EventArg.Property,
