@@ -41,7 +41,7 @@ namespace AtUI
                 new Application();
             }
 
-            var t = new Sys.Threading.Thread(() =>
+            var thread = new Sys.Threading.Thread(() =>
             {
                 MainAppDomain = Sys.AppDomain.CreateDomain(Sys.AppDomain.CurrentDomain.FriendlyName, null, asmDir, "ext", false);
                 MainAppDomain.AssemblyResolve += AppDomain_AssemblyResolve;
@@ -50,8 +50,8 @@ namespace AtUI
                 MainAppDomain.DoCallBack(ShowMainWindow_MainAppDomain);
                 Sys.AppDomain.Unload(MainAppDomain);
             });
-            t.SetApartmentState(Sys.Threading.ApartmentState.STA);
-            t.Start();
+            thread.SetApartmentState(Sys.Threading.ApartmentState.STA);
+            thread.Start();
         }
         [Sys.STAThread]
         static void ShowMainWindow_MainAppDomain()
@@ -109,8 +109,7 @@ namespace AtUI
 
                     SetError(Invoke(() =>
                     {
-                        dynamic dPluginFuncs = _pluginFuncs;
-                        return (int)dPluginFuncs.LoadPdf(param);
+                        return (int)_pluginFuncs.LoadPdf(param);
                     }));
                 }, pdfPath);
             }
@@ -121,8 +120,7 @@ namespace AtUI
 
                     SetError(Invoke(() =>
                     {
-                        dynamic dPluginFuncs = _pluginFuncs;
-                        return (int)dPluginFuncs.SavePdf(param);
+                        return (int)_pluginFuncs.SavePdf(param);
                     }));
                 }, pdfPath);
             }
@@ -131,8 +129,7 @@ namespace AtUI
                 CrossAppDomain(() => {
                     SetError(Invoke(() =>
                     {
-                        dynamic dPluginFuncs = _pluginFuncs;
-                        dPluginFuncs.OnClosed();
+                        _pluginFuncs.OnClosed();
                         return 0;
                     }));
                 }, null);
@@ -202,27 +199,27 @@ namespace AtUI
         /// </summary>
         public static void DisableRealTimeStylusSupport()
         {
-            var tds = System.Windows.Input.Tablet.TabletDevices;
-            if (tds.Count > 0)
+            var devices = System.Windows.Input.Tablet.TabletDevices;
+            if (devices.Count > 0)
             {
-                var isl = typeof(InputManager).InvokeMember(
+                var stylusLogic = typeof(InputManager).InvokeMember(
                       "StylusLogic",
                       (System.Reflection.BindingFlags.GetProperty
                      | System.Reflection.BindingFlags.Instance
                      | System.Reflection.BindingFlags.NonPublic),
                       null, InputManager.Current, null);
 
-                if (isl != null)
+                if (stylusLogic != null)
                 {
-                    var islType = isl.GetType();
-                    while (tds.Count > 0)
+                    var stylusLogicType = stylusLogic.GetType();
+                    while (devices.Count > 0)
                     {
-                        islType.InvokeMember(
+                        stylusLogicType.InvokeMember(
                           "OnTabletRemoved",
                           (System.Reflection.BindingFlags.InvokeMethod
                          | System.Reflection.BindingFlags.Instance
                          | System.Reflection.BindingFlags.NonPublic),
-                          null, isl, new object[] { (uint)0 });
+                          null, stylusLogic, new object[] { (uint)0 });
                     }
                 }
             }

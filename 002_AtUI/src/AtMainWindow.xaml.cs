@@ -17,10 +17,10 @@ namespace AtUI
         }
         public static AtUI.Pages.ViewModels.AtFormulaViewModel FormulaViewModel
         {
-            get { return MainWidowViewModel.FormulaViewModel; }
+            get { return MainWindowViewModel.FormulaViewModel; }
             set { }
         }
-        public static AtUI.Pages.ViewModels.AtMainWindowViewModel MainWidowViewModel
+        public static AtUI.Pages.ViewModels.AtMainWindowViewModel MainWindowViewModel
         {
             get { return MainWindow.DataContext as AtUI.Pages.ViewModels.AtMainWindowViewModel; }
             set { }

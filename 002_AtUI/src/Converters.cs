@@ -14,7 +14,7 @@ namespace AtUI
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value != null && value is TextCaseType converted)
+            if (value is TextCaseType converted)
             {
                 switch (converted)
                 {
@@ -37,7 +37,7 @@ namespace AtUI
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value != null && value is string converted)
+            if (value is string converted)
             {
                 switch (converted)
                 {
@@ -63,12 +63,11 @@ namespace AtUI
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var Widgets = parameter as WidgetType[];
+            var widgetTypes = parameter as WidgetType[];
             var current = (WidgetType)value;
-            var count = Widgets.Length;
             if (value != null)
             {
-                return Widgets.Any(t => t == current)? Visibility.Visible : Visibility.Collapsed;
+                return widgetTypes.Any(t => t == current)? Visibility.Visible : Visibility.Collapsed;
             }
             else
             {

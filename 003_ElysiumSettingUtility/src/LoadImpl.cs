@@ -3,7 +3,7 @@ using System.Reflection;
 
 namespace Elysium.SettingUtility
 {
-    internal class LoadImpl<Type> where Type : class
+    internal class LoadImpl<T> where T : class
     {
         private string _typeName;
         public LoadImpl(string typeName)
@@ -11,7 +11,7 @@ namespace Elysium.SettingUtility
             _typeName = typeName;
         }
 
-        public Type Load(string directory, Common.IProductInfo productInfo)
+        public T Load(string directory, Common.IProductInfo productInfo)
         {
             var strAsmPath = Path.Combine(string.IsNullOrEmpty(directory) ? Loader.Directory : directory, Loader.DllFileName);
             if (!File.Exists(strAsmPath))
@@ -19,11 +19,11 @@ namespace Elysium.SettingUtility
 
             var type = Assembly.LoadFrom(strAsmPath).GetType(TypeName);
             var args = new object[] { productInfo };
-            Type instance = null;
+            T instance = null;
 
             try
             {
-                instance = System.Activator.CreateInstance(type, args) as Type;
+                instance = System.Activator.CreateInstance(type, args) as T;
             }
             catch { }
 

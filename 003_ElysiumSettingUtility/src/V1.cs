@@ -36,7 +36,7 @@ namespace Elysium.SettingUtility
         /// <returns>正常ロードで、Loadクラスのインスタンスを返す</returns>
         public static ISettingUtility Load(string directory, ProductInfo productInfo)
         {
-            return (new LoadImpl<ISettingUtility>("Elysium.SettingUtility.SettingUtility"))?.Load(directory, productInfo);
+            return new LoadImpl<ISettingUtility>("Elysium.SettingUtility.SettingUtility").Load(directory, productInfo);
         }
 
         public class ProductInfo : Common.IProductInfo

@@ -35,7 +35,7 @@ namespace Elysium.SettingUtility
         /// <returns>正常ロードで、Loadクラスのインスタンスを返す</returns>
         public static ISettingUtility Load(string directory, ProductInfo productInfo)
         {
-            return (new LoadImpl<ISettingUtility>("Elysium.SettingUtility.SettingUtilityV2"))?.Load(directory, productInfo);
+            return new LoadImpl<ISettingUtility>("Elysium.SettingUtility.SettingUtilityV2").Load(directory, productInfo);
         }
 
         public class ProductInfo : V1.ProductInfo

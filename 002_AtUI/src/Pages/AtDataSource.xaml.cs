@@ -45,7 +45,7 @@ namespace AtUI.Pages
                 return;
             }
 
-            if (!(AtMainWindow.MainWidowViewModel?.DataSourcePage?.Value is AtDataSourcePageViewModel atDataSourcePageViewModel))
+            if (!(AtMainWindow.MainWindowViewModel?.DataSourcePage?.Value is AtDataSourcePageViewModel atDataSourcePageViewModel))
             {
                 return;
             }
