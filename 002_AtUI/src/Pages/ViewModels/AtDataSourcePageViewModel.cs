@@ -75,7 +75,7 @@ namespace AtUI.Pages.ViewModels
                 Formula.Metadata.DeleteDataSource(SelectedDataSource.Value.Model);
             });
 
-            AddToHasErrors(AtReactive.HasErrors(DataSources));// DataSourcesにエラーがある場合読込んではいけない
+            AddToHasErrors(DataSources.HasErrors());// DataSourcesにエラーがある場合読込んではいけない
         }
 
         private void AddCVResultWidget(AtDataSource cvDS)
@@ -85,9 +85,9 @@ namespace AtUI.Pages.ViewModels
             var registeredWidgetTypes = registeredWidgets.Select(widget => widget.Type).ToList();
             IEnumerable<KeyValuePair<ActualWidgetType, WidgetType>> unregisteredCVWidgetTypes() => CvWidgetTypesMap.Where(typePair => !registeredWidgetTypes.Contains(typePair.Key));
 
-            for(int i = 0; i < Enumerable.Count(unregisteredCVWidgetTypes()); i++) Formula.Layout.AddWidget();
+            for(int i = 0; i < unregisteredCVWidgetTypes().Count(); i++) Formula.Layout.AddWidget();
 
-            foreach(var (widget, widgetType, cvWigetType) in Formula.Layout.Widgets.Where(widget => !registeredWidgets.Contains(widget)).Zip(unregisteredCVWidgetTypes(),
+            foreach(var (widget, widgetType, cvWidgetType) in Formula.Layout.Widgets.Where(widget => !registeredWidgets.Contains(widget)).Zip(unregisteredCVWidgetTypes(),
                                                                                            (widget, cvWidgetTypePair) => (widget, cvWidgetTypePair.Value, cvWidgetTypePair.Key)))
             {
                 widget.DisplayType = widgetType;

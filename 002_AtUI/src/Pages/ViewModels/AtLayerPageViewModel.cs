@@ -75,7 +75,7 @@ namespace AtUI.Pages.ViewModels
             Delete.Subscribe(_ => { DeleteLayerFromUserInput(); });
 
             // Determine if the page has errors
-            AddToHasErrors(AtReactive.HasErrors(Layers));
+            AddToHasErrors(Layers.HasErrors());
         }
         private void AddOrRemoveLayers(IList layersToAddRemove, ObservableCollection<AtLayer> layerCollection, bool add)
         {

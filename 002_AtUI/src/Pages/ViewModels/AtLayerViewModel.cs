@@ -58,9 +58,6 @@ namespace AtUI.Pages.ViewModels
         [Required] public   ReactiveProperty<string> Tooltip            { get; }
         [Required] public   ReactiveProperty<bool> IsGroupable           { get; }
 
-        private static readonly ObservableCollection<LayerGroupComboBoxItem> _appendItem =
-            new ObservableCollection<LayerGroupComboBoxItem>() { LayerGroupComboBoxItem.NoLayerGroup };
-
         private bool                                                _isGroupable;
 
         public static ValidationResult IsLayerNameValid(string value, ValidationContext context)
@@ -122,12 +119,12 @@ namespace AtUI.Pages.ViewModels
 
             Name = Model.ToReactivePropertyAsSynchronized(x => x.Name).SetValidateAttribute(() => Name)
                 .AddTo(CompositeDisposable);
-            var layersChanged = AtFormula.AtFormula.Instance.Layout.Layers;
-            layersChanged
+            var layers = AtFormula.AtFormula.Instance.Layout.Layers;
+            layers
                 .ObserveElementPropertyChanged()
-                .Where(x => x.EventArgs.PropertyName == nameof(Name))
+                .Where(x => x.EventArgs.PropertyName == nameof(AtLayer.Name))
                 .Select(_ => Unit.Default)
-                .Merge(layersChanged.CollectionChangedAsObservable().Select(_ => Unit.Default))
+                .Merge(layers.CollectionChangedAsObservable().Select(_ => Unit.Default))
                 .Subscribe(_ => { Name.ForceValidate(); })
                 .AddTo(CompositeDisposable);
 
@@ -148,15 +145,15 @@ namespace AtUI.Pages.ViewModels
                 if (!AtLayer.IsLayerGroup(Model)) return;
                 Tooltip.Value = GetTooltip(Model);
             }).AddTo(CompositeDisposable);
-            InitializeLayerGroups(layersChanged);
-            layersChanged.CollectionChangedAsObservable().Where(x => x.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Move).Subscribe(x =>
+            InitializeLayerGroups(layers);
+            layers.CollectionChangedAsObservable().Where(x => x.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Move).Subscribe(x =>
             {
                 foreach (AtLayer group in x.OldItems ?? new AtLayer[0]) UpdateLayerGroups(group, false);
                 foreach (AtLayer group in x.NewItems ?? new AtLayer[0]) UpdateLayerGroups(group, true);
             }).AddTo(CompositeDisposable);
-            layersChanged
+            layers
                 .ObserveElementPropertyChanged()
-                .Where(x => AtLayer.IsLayerGroup(x.Sender) && x.EventArgs.PropertyName == nameof(Name))
+                .Where(x => AtLayer.IsLayerGroup(x.Sender) && x.EventArgs.PropertyName == nameof(AtLayer.Name))
                 .Select(x => x.Sender)
                 .Subscribe(x => UpdateLayerGroupsNames(x))
                 .AddTo(CompositeDisposable);

@@ -29,7 +29,7 @@ namespace AtUI.Pages.ViewModels
         private bool DisposeElement { get; }
 
         public AtReadOnlyReactiveCollection(
-            IObservable<CollectionChanged<T>> ox, ObservableCollection<T> source, 
+            IObservable<CollectionChanged<T>> collectionChanged, ObservableCollection<T> source, 
             IScheduler scheduler = null, bool disposeElement = true)
             : base(source)
         {
@@ -66,7 +66,6 @@ namespace AtUI.Pages.ViewModels
                 {
                     // Clear()はCollectionChanged.Actionがすべて0となり、Valueに何も入っていない
                     // ので、個々に消して回っても仕方が無い。
-                    Console.WriteLine(Source.Count);
                     foreach (var x in source)
                     {
                         if (x is IDisposable)
@@ -78,7 +77,7 @@ namespace AtUI.Pages.ViewModels
             subject.Where(x => x.Action == NotifyCollectionChangedAction.Move)
                 .Subscribe(x => Source.Move(x.OldIndex, x.Index))
                 .AddTo(Token);
-            ox.ObserveOn(scheduler).Subscribe(subject.OnNext, subject.OnError, subject.OnCompleted)
+            collectionChanged.ObserveOn(scheduler).Subscribe(subject.OnNext, subject.OnError, subject.OnCompleted)
                 .AddTo(Token);
         }
 
@@ -99,8 +98,7 @@ namespace AtUI.Pages.ViewModels
             if (!DisposeElement)
                 return;
 
-            var d = item as IDisposable;
-            d?.Dispose();
+            (item as IDisposable)?.Dispose();
         }
     }
     public static class AtReactive
@@ -173,8 +171,8 @@ namespace AtUI.Pages.ViewModels
                                                                        Expression<Func<ReactiveProperty<T>>> selfSelector, 
                                                                        U objectInstance)
         {
-            var memberSelector = (PropertyInfo)((MemberExpression)selfSelector.Body).Member;
-            var attrs = memberSelector.GetCustomAttributes<ValidationAttribute>().ToArray();
+            var propertyInfo = (PropertyInfo)((MemberExpression)selfSelector.Body).Member;
+            var attrs = propertyInfo.GetCustomAttributes<ValidationAttribute>().ToArray();
             var context = new ValidationContext(objectInstance) { MemberName = "Value" };
             if (attrs.Length > 0)
                 self.SetValidateNotifyError(x =>

@@ -28,7 +28,7 @@ namespace AtUI.Pages.ViewModels
             _model = triggerAction;
 
             AddReverseTriggerActionCommand = new RelayCommand(
-                AddOppositeTriggerAction,
+                AddReverseTriggerAction,
                 _ => CanSetReverseTriggerAction.Value);
 
             //一意制約のValidateを行う際は、AddHandlerやDeleteHandler時に再Validateが必要なので
@@ -86,7 +86,7 @@ namespace AtUI.Pages.ViewModels
                             }
                         }
 
-                        return x is AtWidgetViewModel ? ((AtWidgetViewModel) x).Model : null;
+                        return (x as AtWidgetViewModel)?.Model;
                     }
                 )
                 .SetValidateAttribute(() => TargetWidget)
@@ -270,7 +270,7 @@ namespace AtUI.Pages.ViewModels
                 })
                 .AddTo(CompositeDisposable);
 
-            CanSelectOppositeTriggerAction = triggerAction
+            CanSelectReverseTriggerAction = triggerAction
                 .ObserveProperty(x => x.CanSelectReverseTriggerAction)
                 .ToReadOnlyReactiveProperty(false)
                 .AddTo(CompositeDisposable);
@@ -373,12 +373,12 @@ namespace AtUI.Pages.ViewModels
         {
             //選択したカラム名をTriggerActionの状態にも反映する
             Model.FilterColumns = FilterColumnViewModels
-                .Where(z => z.IsSelected)
-                .Select(a => a.Model)
+                .Where(x => x.IsSelected)
+                .Select(x => x.Model)
                 .ToList();
         }
 
-        private void AddOppositeTriggerAction(object obj)
+        private void AddReverseTriggerAction(object obj)
         {
             AtWidgetViewModel targetVM = TargetWidget.Value as AtWidgetViewModel;
 
@@ -398,7 +398,7 @@ namespace AtUI.Pages.ViewModels
                     _targetWidgetCandidates.Concat(_appendItem).ToReadOnlyReactiveCollection(_targetWidgetCandidates.ToCollectionChanged(), disposeElement: false);
             }
 
-            OnPropertyChanged($"{nameof(TargetWidgetCandidates)}");
+            OnPropertyChanged(nameof(TargetWidgetCandidates));
         }
 
         public TriggerAction Model => _model;
@@ -488,7 +488,7 @@ namespace AtUI.Pages.ViewModels
         public ReadOnlyReactiveCollection<AtWidgetViewModel> ViewCarouselWidgetCandidates { get; }
 
         public ReadOnlyReactiveProperty<bool> CanSelectFilterColumn { get; }
-        public ReadOnlyReactiveProperty<bool> CanSelectOppositeTriggerAction { get; }
+        public ReadOnlyReactiveProperty<bool> CanSelectReverseTriggerAction { get; }
         public ReadOnlyReactiveProperty<bool> CanSetReverseTriggerAction { get; }
 
         [CustomValidation(typeof(AtTriggerActionViewModel), nameof(FilterColumnValidation))]

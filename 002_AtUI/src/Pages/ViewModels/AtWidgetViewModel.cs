@@ -48,7 +48,7 @@ namespace AtUI.Pages.ViewModels
                 _model
                     .ToReactivePropertyAsSynchronized(x => x.DisplayType,
                         x => x.HasValue ? AtEnumViewModel<WidgetType>.Get(x.Value) : null,
-                        x => x != null ? new WidgetType?(x.Value) : null)
+                        x => x?.Value)
                     .AddTo(CompositeDisposable);
             WidgetType =
                 SelectedWidgetType
@@ -117,7 +117,7 @@ namespace AtUI.Pages.ViewModels
                     }
 
                     List<WidgetType> usedCvTypes =
-                        Formula.Layout.Widgets.Where(t => t.DisplayType is WidgetType)
+                        Formula.Layout.Widgets.Where(t => t.DisplayType.HasValue)
                             .Where(t => CvWidgetTypes.Contains(t.DisplayType.Value))
                             .Select(w => w.DisplayType.Value)
                             .ToList();

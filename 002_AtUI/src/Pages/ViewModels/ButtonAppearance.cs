@@ -13,13 +13,13 @@ namespace AtUI.Pages.ViewModels
 
             BorderThickness = model.ToReactivePropertyAsSynchronized(x => x.BorderThickness).AddTo(CompositeDisposable);
             BorderColor = model
-                .ToReactivePropertyAsSynchronized(x => x.BorderColor, ColorConverter, FromRGBConverter).AddTo(CompositeDisposable);
+                .ToReactivePropertyAsSynchronized(x => x.BorderColor, ColorConverter, ToRGBConverter).AddTo(CompositeDisposable);
             BackgroundColor = model
-                .ToReactivePropertyAsSynchronized(x => x.BackgroundColor, ColorConverter, FromRGBConverter).AddTo(CompositeDisposable);
+                .ToReactivePropertyAsSynchronized(x => x.BackgroundColor, ColorConverter, ToRGBConverter).AddTo(CompositeDisposable);
 
             FontSize = model.ToReactivePropertyAsSynchronized(x => x.FontSize).AddTo(CompositeDisposable);
             TextColor = model
-                .ToReactivePropertyAsSynchronized(x => x.TextColor, ColorConverter, FromRGBConverter).AddTo(CompositeDisposable);
+                .ToReactivePropertyAsSynchronized(x => x.TextColor, ColorConverter, ToRGBConverter).AddTo(CompositeDisposable);
             UseCadFont = model.ToReactivePropertyAsSynchronized(x => x.UseCadFont).AddTo(CompositeDisposable);
         }
 

@@ -102,11 +102,11 @@ namespace AtUI.Pages.ViewModels
 
             cvm._model.Size = value;
 
-            var cs = cvm._model.TableContents.Columns;
+            var columns = cvm._model.TableContents.Columns;
 
-            var total = Math.Round(cs.Select(x => ToNumber(x.Size)).Sum(), 9); // 小数の和の誤差を除く
+            var total = Math.Round(columns.Select(x => ToNumber(x.Size)).Sum(), 9); // 小数の和の誤差を除く
 
-            if (cs.Any(x => x.Size == "*"))
+            if (columns.Any(x => x.Size == "*"))
             {
                 if (total > 100)
                 {
@@ -179,8 +179,8 @@ namespace AtUI.Pages.ViewModels
         {
             get
             {
-                var objectKey = ObjectKey.Value == "key" ? "Name" : "Value";
-                return $"{HeaderNamePDF?.Value} ({objectKey})";
+                var label = ObjectKey.Value == "key" ? "Name" : "Value";
+                return $"{HeaderNamePDF?.Value} ({label})";
             }
         }
         protected override ColumnViewModel GetColumnVM(AtWidget.Column column) => VMPool.Get<AtWidget.Column, UserAttributeTableColumn>(column);

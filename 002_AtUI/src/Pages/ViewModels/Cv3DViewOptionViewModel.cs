@@ -42,7 +42,7 @@ namespace AtUI.Pages.ViewModels
 
 			/* adding Parent - Children dependencies of widget components */
 			this.IsPopUpMenuButtonShown.AddChildren(
-				ReactivePropetyAtExtensions.Behavior.Default,
+				ReactivePropertyAtExtensions.Behavior.Default,
 				this.IsPopUpMenuShowPMIShown, this.IsPopUpMenuShowUnselectedPartsShown, this.IsPopUpMenuHighlightWithTransparentFacesShown).AddTo(this.CompositeDisposable);
 		}
 

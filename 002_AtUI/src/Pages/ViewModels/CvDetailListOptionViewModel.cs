@@ -57,16 +57,16 @@ namespace AtUI.Pages.ViewModels
 
 			/* adding Parent - Children dependencies of widget components */
 			this.IsGroupListShown.AddChildren(
-				ReactivePropetyAtExtensions.Behavior.ParentRemainCheckedIfAllChildrenAreUnchecked,
+				ReactivePropertyAtExtensions.Behavior.ParentRemainCheckedIfAllChildrenAreUnchecked,
 				this.IsGroupListPopUpMenuShown).AddTo(this.CompositeDisposable);
 			this.IsGroupListPopUpMenuShown.AddChildren(
-				ReactivePropetyAtExtensions.Behavior.Default,
+				ReactivePropertyAtExtensions.Behavior.Default,
 				this.IsGroupListPopUpMenuAddShown, this.IsGroupListPopUpMenuEditShown, this.IsGroupListPopUpMenuRemoveShown).AddTo(this.CompositeDisposable);
 			this.IsElementListShown.AddChildren(
-				ReactivePropetyAtExtensions.Behavior.ParentRemainCheckedIfAllChildrenAreUnchecked,
+				ReactivePropertyAtExtensions.Behavior.ParentRemainCheckedIfAllChildrenAreUnchecked,
 				this.IsElementListPopUpMenuShown).AddTo(this.CompositeDisposable);
 			this.IsElementListPopUpMenuShown.AddChildren(
-				ReactivePropetyAtExtensions.Behavior.Default,
+				ReactivePropertyAtExtensions.Behavior.Default,
 				this.IsElementListPopUpMenuMoveToGroupShown, this.IsElementListPopUpMenuCopyToGroupShown, this.IsElementListPopUpMenuRemoveFromGroupShown).AddTo(this.CompositeDisposable);
 		}
 

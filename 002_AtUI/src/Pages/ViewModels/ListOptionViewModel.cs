@@ -21,17 +21,17 @@ namespace AtUI.Pages.ViewModels
             HighlightSelectedPmiInTarget = _model.ListContents.ToReactivePropertyAsSynchronized(x => x.HighlightSelectedPmiInTarget).AddTo(CompositeDisposable);
 
             Candidate3dViews = new ReactiveCollection<AtWidget>();
-            var selector = _model.Widget;
+            var listWidget = _model.Widget;
             var widgets = AtFormula.AtFormula.Instance.Layout.Widgets;
             var dataModels = AtFormula.AtFormula.Instance.Metadata.DataModels;
-            Update3dViewCandidates(selector, widgets);
+            Update3dViewCandidates(listWidget, widgets);
             Selected3dView = _model.ListContents.ToReactivePropertyAsSynchronized(x => x.TargetWidget).SetValidateAttributeEx(() => Selected3dView, this).AddTo(CompositeDisposable);
             dataModels.ObserveElementPropertyChanged().Where(x => x.EventArgs.PropertyName == "DataSourceId")
                 .Select(_ => Unit.Default)
                 .Merge(dataModels.CollectionChangedAsObservable().Select(_ => Unit.Default))
                 .Subscribe(_ =>
                 {
-                    Update3dViewCandidates(selector, widgets);
+                    Update3dViewCandidates(listWidget, widgets);
                     UpdateSelected3dView(_model.ListContents.TargetWidget);
                 })
                 .AddTo(CompositeDisposable);
@@ -40,7 +40,7 @@ namespace AtUI.Pages.ViewModels
                 .Merge(widgets.CollectionChangedAsObservable().Select(_ => Unit.Default))
                 .Subscribe(_ =>
                 {
-                    Update3dViewCandidates(selector, widgets);
+                    Update3dViewCandidates(listWidget, widgets);
                     UpdateSelected3dView(_model.ListContents.TargetWidget);
                 })
                 .AddTo(CompositeDisposable);
@@ -70,11 +70,11 @@ namespace AtUI.Pages.ViewModels
             AddToHasErrors(FilterSettings.HasErrors().CombineLatest(Selected3dView.ObserveHasErrors, SelectedDataSource.ObserveHasErrors, (x,y,z)=>x||y||z));
         }
 
-        private void Update3dViewCandidates(AtWidget selector, ObservableCollection<AtWidget> widgets)
+        private void Update3dViewCandidates(AtWidget listWidget, ObservableCollection<AtWidget> widgets)
         {
             Candidate3dViews.Clear();
 
-            if (selector.ReferDataModel()?.DataSourceId == null) 
+            if (listWidget.ReferDataModel()?.DataSourceId == null) 
                 return;
 
             var list = new List<AtWidget>();
@@ -83,8 +83,8 @@ namespace AtUI.Pages.ViewModels
                 if (widget.Type != ActualWidgetType._3DView)
                     continue;
 
-                var widgetModel = widget.ReferDataModel();
-                if (widgetModel?.DataSourceId != selector.ReferDataModel().DataSourceId)
+                var dataModel = widget.ReferDataModel();
+                if (dataModel?.DataSourceId != listWidget.ReferDataModel().DataSourceId)
                     continue;
 
                 list.Add(widget);
@@ -126,10 +126,10 @@ namespace AtUI.Pages.ViewModels
         public ReactiveProperty<AtWidget> Selected3dView { get; }
         public static ValidationResult ValidateSelected3dView(AtWidget value, ValidationContext context)
         {
-            var widget = context.ObjectInstance as ListOptionViewModel;
+            var vm = context.ObjectInstance as ListOptionViewModel;
             if (value == null)
             {
-                if (widget.SelectPmiWhenSelectedInTarget.Value || widget.HighlightSelectedPmiInTarget.Value)
+                if (vm.SelectPmiWhenSelectedInTarget.Value || vm.HighlightSelectedPmiInTarget.Value)
                     return new ValidationResult("This field is required");
             }
 

@@ -37,7 +37,7 @@ public class Model3DAppearance : WidgetAppearance
                     _modelBackgroundColorBackup = x;
                 }
 
-                model.BackgroundColorOf3D = FromRGBConverter(x);
+                model.BackgroundColorOf3D = ToRGBConverter(x);
             })
             .AddTo(CompositeDisposable);
         
@@ -84,12 +84,12 @@ public class Model3DAppearance : WidgetAppearance
                     break;
                 case ModelBackgroundType.Transparent:
                     _model.BackgroundAlphaOf3D = 0;
-                    _model.BackgroundColorOf3D = FromRGBConverter(TransparentBackgroundColor);
+                    _model.BackgroundColorOf3D = ToRGBConverter(TransparentBackgroundColor);
                     ModelBackgroundColor.Value = null;
                     break;
                 case ModelBackgroundType.SpecifyColor:
                     _model.BackgroundAlphaOf3D = 1;
-                    _model.BackgroundColorOf3D = FromRGBConverter(_modelBackgroundColorBackup);
+                    _model.BackgroundColorOf3D = ToRGBConverter(_modelBackgroundColorBackup);
                     break;
                 default:
                     break;

@@ -60,7 +60,7 @@ namespace AtUI.Pages.ViewModels
 
             PropertyKey = ObjectKey
                 .Select(x => { 
-                    return IsUserProperty.Value == true ? 
+                    return IsUserProperty.Value ? 
                         AtWidget.PropertyFromObjectKey(x) : EnumKey2Label(AtWidget.PropertyFromObjectKey(x)); 
                 })
                 .ToReactiveProperty()

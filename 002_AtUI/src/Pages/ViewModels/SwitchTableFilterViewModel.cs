@@ -50,7 +50,7 @@ namespace AtUI.Pages.ViewModels
             IsUserProperty.Subscribe(SwitchModeSystemOrUser).AddTo(CompositeDisposable);
 
             PropertyKey = ObjectKey.Select(x => { 
-                return IsUserProperty.Value == true ? AtWidget.PropertyFromObjectKey(x) : EnumKey2Label(AtWidget.PropertyFromObjectKey(x)); 
+                return IsUserProperty.Value ? AtWidget.PropertyFromObjectKey(x) : EnumKey2Label(AtWidget.PropertyFromObjectKey(x)); 
             })
                 .ToReactiveProperty()
                 .SetValidateAttributeEx(() => PropertyKey, this)

@@ -109,11 +109,11 @@ namespace AtUI.Pages.ViewModels
 
         public static ValidationResult ValidateUserPropertyKey(string? value, ValidationContext context)
         {
-            var sut = context.ObjectInstance as ModelAttributeTextOptionViewModel;
+            var vm = context.ObjectInstance as ModelAttributeTextOptionViewModel;
 
             if (string.IsNullOrEmpty(value))
-                if (sut != null)
-                    if (sut.SelectedPropertyType?.Value == PropertyType.User)
+                if (vm != null)
+                    if (vm.SelectedPropertyType?.Value == PropertyType.User)
                         return new ValidationResult("This field is required");
 
             return ValidationResult.Success!;

@@ -66,12 +66,11 @@ namespace AtUI.Pages.ViewModels
         {
             CandidateBomTables = new ReactiveCollection<AtFormula.AtWidget>();
             var table = _model.Widget;
-            var mainviewModel = AtFormula.AtFormula.Instance;
-            var widgets = mainviewModel.Layout.Widgets;
-            var dataModels = mainviewModel.Metadata.DataModels;
-            SelectedBomTable = AtReactive.SetValidateAttributeEx(
-                    table.TableContents.ToReactivePropertyAsSynchronized(x => x.TargetWidget),
-                    () => SelectedBomTable, this)
+            var formula = AtFormula.AtFormula.Instance;
+            var widgets = formula.Layout.Widgets;
+            var dataModels = formula.Metadata.DataModels;
+            SelectedBomTable = table.TableContents.ToReactivePropertyAsSynchronized(x => x.TargetWidget)
+                    .SetValidateAttributeEx(() => SelectedBomTable, this)
                 .AddTo(CompositeDisposable);
             SelectedBomTable.Where(x => x != null).Subscribe(x => Model.DataSource = x.ReferDataModel().DataSource)
                 .AddTo(CompositeDisposable);
@@ -106,7 +105,7 @@ namespace AtUI.Pages.ViewModels
             });
         }
 
-        void UpdateBomTableCandidates(AtFormula.AtWidget selector,
+        void UpdateBomTableCandidates(AtFormula.AtWidget table,
             ObservableCollection<AtFormula.AtWidget> widgets)
         {
             CandidateBomTables.Clear();

@@ -18,10 +18,10 @@ public class ViewCarouselAppearance : WidgetAppearance
         BorderThickness = model.ToReactivePropertyAsSynchronized(x => x.BorderThickness)
             .AddTo(CompositeDisposable);
 
-        BorderColor = model.ToReactivePropertyAsSynchronized(x => x.BorderColor, ColorConverter, FromRGBConverter)
+        BorderColor = model.ToReactivePropertyAsSynchronized(x => x.BorderColor, ColorConverter, ToRGBConverter)
             .AddTo(CompositeDisposable);
 
-        BackgroundColor = model.ToReactivePropertyAsSynchronized(x => x.BackgroundColor, ColorConverter, FromRGBConverter)
+        BackgroundColor = model.ToReactivePropertyAsSynchronized(x => x.BackgroundColor, ColorConverter, ToRGBConverter)
             .AddTo(CompositeDisposable);
 
         ScrollBarSize = model.ToReactivePropertyAsSynchronized(x => x.ScrollBarSize)

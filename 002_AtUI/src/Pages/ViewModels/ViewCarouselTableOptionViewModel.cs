@@ -11,7 +11,7 @@ namespace AtUI.Pages.ViewModels {
 
 		public static readonly IReadOnlyDictionary<string, ViewCarouselPropertyKey> DispNameToPropertyKeyMap = PropertyKeyToDispNameMap.ToDictionary(x => x.Value, x => x.Key);
 
-		public static new IEnumerable<string> PropertyKeys => Enumerable.Cast<ViewCarouselPropertyKey>(Enum.GetValues(typeof(ViewCarouselPropertyKey)))
+		public static IEnumerable<string> PropertyKeys => Enum.GetValues(typeof(ViewCarouselPropertyKey)).Cast<ViewCarouselPropertyKey>()
 			.Select(x => PropertyKeyToDispNameMap[x])
 			.OrderBy(x => x);
 

@@ -18,13 +18,13 @@ public class ViewSelectorAppearance : WidgetAppearance
         BorderThickness = model.ToReactivePropertyAsSynchronized(x => x.BorderThickness)
             .AddTo(CompositeDisposable);
 
-        BorderColor = model.ToReactivePropertyAsSynchronized(x => x.BorderColor, ColorConverter, FromRGBConverter)
+        BorderColor = model.ToReactivePropertyAsSynchronized(x => x.BorderColor, ColorConverter, ToRGBConverter)
             .AddTo(CompositeDisposable);
 
-        BackgroundColor = model.ToReactivePropertyAsSynchronized(x => x.BackgroundColor, ColorConverter, FromRGBConverter)
+        BackgroundColor = model.ToReactivePropertyAsSynchronized(x => x.BackgroundColor, ColorConverter, ToRGBConverter)
             .AddTo(CompositeDisposable);
 
-        HighlightColor = model.ToReactivePropertyAsSynchronized(x => x.HighlightColor, ColorConverter, FromRGBConverter)
+        HighlightColor = model.ToReactivePropertyAsSynchronized(x => x.HighlightColor, ColorConverter, ToRGBConverter)
             .AddTo(CompositeDisposable);
 
         ScrollBarSize = model.ToReactivePropertyAsSynchronized(x => x.ScrollBarSize)

@@ -80,10 +80,10 @@ namespace AtUI.Pages.ViewModels
                                       .AddTo(CompositeDisposable);
 
             Candidate3dViews = new ReactiveCollection<AtWidget>();
-            var selector = ((WidgetOption<ViewSelectorInfo>)_model).Widget;
-            var at = AtFormula.AtFormula.Instance;
-            var widgets = at.Layout.Widgets;
-            var dataModels = at.Metadata.DataModels;
+            var selector = _model.Widget;
+            var formula = AtFormula.AtFormula.Instance;
+            var widgets = formula.Layout.Widgets;
+            var dataModels = formula.Metadata.DataModels;
             Update3dViewCandidates(selector, widgets);
 
             Selected3dView = _model.ViewSelectorContents.ToReactivePropertyAsSynchronized(x => x.TargetWidget)
@@ -125,10 +125,10 @@ namespace AtUI.Pages.ViewModels
                            .AddTo(CompositeDisposable);
             DeleteFilter.Subscribe(() => _model.DeleteFilter(SelectedFilter.Value.Model));
 
-            var fltrs = AtEnumViewModel<FilterListType>.Values;
+            var selectableFilterTypes = AtEnumViewModel<FilterListType>.Values;
             SelectableFilterTypes = new ReactiveCollection<AtEnumViewModel<FilterListType>>()
                                         .AddTo(CompositeDisposable);
-            SelectableFilterTypes.AddRangeOnScheduler(fltrs);
+            SelectableFilterTypes.AddRangeOnScheduler(selectableFilterTypes);
 
             AddToHasErrors(
                 FilterSettings.HasErrors()

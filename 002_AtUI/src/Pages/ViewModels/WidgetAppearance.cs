@@ -26,17 +26,17 @@ public abstract class WidgetAppearance : AtUIViewModel, IAppearanceViewModel
         }
 
         var match = Regex.Match(color, @"^ *rgb*\( *(\d+) *, *(\d+) *, *(\d+) *\) *$");
-        var g = match.Groups;
-        var r = byte.Parse(g[1].Value);
-        var green = byte.Parse(g[2].Value);
-        var b = byte.Parse(g[3].Value);
-        return Color.FromRgb(r, green, b);
+        var groups = match.Groups;
+        var red = byte.Parse(groups[1].Value);
+        var green = byte.Parse(groups[2].Value);
+        var blue = byte.Parse(groups[3].Value);
+        return Color.FromRgb(red, green, blue);
     }
 
-    protected static string? FromRGBConverter(Color? color)
+    protected static string? ToRGBConverter(Color? color)
     {
         return color.HasValue 
-            ? $"rgb({color?.R},{color?.G},{color?.B})"
+            ? $"rgb({color.Value.R},{color.Value.G},{color.Value.B})"
             : default;
     }
 }

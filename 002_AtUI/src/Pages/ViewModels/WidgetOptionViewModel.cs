@@ -23,10 +23,10 @@ namespace AtUI.Pages.ViewModels
             if (vm == null || vm is IDisabledDataSourceWidgetOptionViewModel)
                 return ValidationResult.Success;
 
-            if (vm == null || vm is UserAttributeTableOptionViewModel)
+            if (vm is UserAttributeTableOptionViewModel)
                 return ValidationResult.Success;
 
-            if (value == (object)ComboBoxItem.ByTriggerAction)
+            if (value == ComboBoxItem.ByTriggerAction)
                 return ValidationResult.Success;
 
             var avm = value as AtDataSourceViewModel;
@@ -76,7 +76,7 @@ namespace AtUI.Pages.ViewModels
         {
             SelectedDataSource =
                     model.ToReactivePropertyAsSynchronized(
-                        x => ((IWidgetOption)x).DataSource,
+                        x => x.DataSource,
                         x =>
                         {
                             if (model.Widget.ByTriggerAction)
@@ -86,7 +86,7 @@ namespace AtUI.Pages.ViewModels
                         },
                         x =>
                         {
-                            model.Widget.ByTriggerAction = x == (object)ComboBoxItem.ByTriggerAction;
+                            model.Widget.ByTriggerAction = x == ComboBoxItem.ByTriggerAction;
                             return (x as AtDataSourceViewModel)?.Model;
                         }).
                     SetValidateAttributeEx(() => SelectedDataSource, this).
@@ -101,22 +101,22 @@ namespace AtUI.Pages.ViewModels
         }
     }
 
-    public class TableWidgetOptionViewModel<T, U, TF> : GeneralWidgetOptionViewModel<T>
+    public class TableWidgetOptionViewModel<T, TColumn, TFilter> : GeneralWidgetOptionViewModel<T>
         where T : class, ITableWidgetOption, INotifyPropertyChanged
-        where U : ColumnViewModel
-        where TF : TableFilterViewModel
+        where TColumn : ColumnViewModel
+        where TFilter : TableFilterViewModel
     {
-        public AtReadOnlyReactiveCollection<U> ColumnSettings { get; protected set; }
+        public AtReadOnlyReactiveCollection<TColumn> ColumnSettings { get; protected set; }
 
-        public ReactiveProperty<U> SelectedColumn { get; }
+        public ReactiveProperty<TColumn> SelectedColumn { get; }
         public ReactiveCommand Add { get; }
         public ReactiveCommand Delete { get; }
         public ReactiveCommand<bool> Move { get; }
 
-        public AtReadOnlyReactiveCollection<TF> FilterSettings { get; protected set; }
-        public IFilteredReadOnlyObservableCollection<TF> GeneralFilterSettings { get; protected set; }
-        public IFilteredReadOnlyObservableCollection<TF> PMITypeFilterSettings { get; protected set; }
-        public ReactiveProperty<TF> SelectedFilter { get; }
+        public AtReadOnlyReactiveCollection<TFilter> FilterSettings { get; protected set; }
+        public IFilteredReadOnlyObservableCollection<TFilter> GeneralFilterSettings { get; protected set; }
+        public IFilteredReadOnlyObservableCollection<TFilter> PMITypeFilterSettings { get; protected set; }
+        public ReactiveProperty<TFilter> SelectedFilter { get; }
         public ReactiveCommand AddFilter { get; }
         public ReactiveCommand DeleteFilter { get; }
         public ReactiveCollection<AtEnumViewModel<FilterListType>> SelectableFilterTypes { get; }
@@ -133,10 +133,10 @@ namespace AtUI.Pages.ViewModels
         }
 
 
-        public TableWidgetOptionViewModel(T model, Func<AtWidget.Column, U> modelToVM) : base(model)
+        public TableWidgetOptionViewModel(T model, Func<AtWidget.Column, TColumn> modelToVM) : base(model)
         {
-            SelectedColumn = new ReactiveProperty<U>();
-            SelectedFilter = new ReactiveProperty<TF>();
+            SelectedColumn = new ReactiveProperty<TColumn>();
+            SelectedFilter = new ReactiveProperty<TFilter>();
             ColumnSettings =
                 model.Columns.
                     ToAtReadOnlyReactiveCollection(modelToVM, disposeElement: false).
@@ -147,7 +147,7 @@ namespace AtUI.Pages.ViewModels
                     AddTo(CompositeDisposable);
 
             Add.
-                Subscribe(() => ((T)Model).AddColumn());
+                Subscribe(() => _model.AddColumn());
 
             Delete =
                 SelectedColumn.
@@ -156,7 +156,7 @@ namespace AtUI.Pages.ViewModels
                     AddTo(CompositeDisposable);
 
             Delete.
-                Subscribe(() => ((T)Model).DeleteColumn(SelectedColumn.Value.Model));
+                Subscribe(() => _model.DeleteColumn(SelectedColumn.Value.Model));
 
             Move =
                 SelectedColumn.
@@ -165,11 +165,11 @@ namespace AtUI.Pages.ViewModels
                     AddTo(CompositeDisposable);
 
             Move.
-                Subscribe(up => ((T)Model).MoveColumn(SelectedColumn.Value.Model, up));
+                Subscribe(up => _model.MoveColumn(SelectedColumn.Value.Model, up));
 
             FilterSettings =
                 model.Filters.
-                    ToAtReadOnlyReactiveCollection(filter => VMPool.Get<AtDataModel.Filter, TF>(filter), disposeElement: false).
+                    ToAtReadOnlyReactiveCollection(filter => VMPool.Get<AtDataModel.Filter, TFilter>(filter), disposeElement: false).
                     AddTo(CompositeDisposable);
 
             GeneralFilterSettings =
@@ -185,7 +185,7 @@ namespace AtUI.Pages.ViewModels
                                 AddTo(CompositeDisposable);
 
             AddFilter.
-                Subscribe(() => ((T)Model).AddFilter());
+                Subscribe(() => _model.AddFilter());
 
             DeleteFilter =
                 SelectedFilter.
@@ -194,24 +194,24 @@ namespace AtUI.Pages.ViewModels
                     AddTo(CompositeDisposable);
 
             DeleteFilter.
-                Subscribe(() => ((T)Model).DeleteFilter(SelectedFilter.Value.Model));
+                Subscribe(() => _model.DeleteFilter(SelectedFilter.Value.Model));
 
-            var list = AtEnumViewModel<FilterListType>.Values;
+            var selectableFilterTypes = AtEnumViewModel<FilterListType>.Values;
 
             SelectableFilterTypes =
                 new ReactiveCollection<AtEnumViewModel<FilterListType>>().
                     AddTo(CompositeDisposable);
 
             SelectableFilterTypes.
-                AddRangeOnScheduler(list);
+                AddRangeOnScheduler(selectableFilterTypes);
 
-            AddToHasErrors(AtReactive.
-                                HasErrors(ColumnSettings).
-                                    CombineLatest(AtReactive.HasErrors(FilterSettings), SelectedDataSource.ObserveHasErrors, (x, y, z) => x || y || z));
+            AddToHasErrors(ColumnSettings.
+                                HasErrors().
+                                    CombineLatest(FilterSettings.HasErrors(), SelectedDataSource.ObserveHasErrors, (x, y, z) => x || y || z));
 
-            if ((Model as T).Columns.Count == 0)
+            if (_model.Columns.Count == 0)
             {
-                (Model as T).AddColumn();
+                _model.AddColumn();
             }
         }
     }

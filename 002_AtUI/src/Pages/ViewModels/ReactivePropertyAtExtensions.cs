@@ -8,7 +8,7 @@ using Reactive.Bindings.Extensions;
 
 namespace AtUI.Pages.ViewModels;
 
-internal static class ReactivePropetyAtExtensions
+internal static class ReactivePropertyAtExtensions
 {
     public enum Behavior
     {
